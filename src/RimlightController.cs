@@ -1,0 +1,50 @@
+using CalmScript;
+using UnityEngine;
+
+public class RimlightController : MonoBehaviour {
+
+    public string shaderPropertyName = "_RimColor";
+    private Color currentColor = Color.white;
+    public Color targetColor = Color.white;
+    
+    // Use this for initialization
+    void Start () {
+        // Pushes white first, then the target is reached by fading in Update.
+        Shader.SetGlobalColor(shaderPropertyName, currentColor);
+        currentColor = targetColor;
+    }
+	
+	// Update is called once per frame
+	void Update () {
+	    // Stops touching the global once the colour reaches the target exactly.
+	    if(currentColor != targetColor)
+        {
+            Color slowColor = TimeLerpColor(currentColor, targetColor);
+            currentColor = slowColor;
+            Shader.SetGlobalColor(shaderPropertyName, currentColor);
+        }
+	}
+
+    public void SetNewColor(Color newColor)
+    {
+        targetColor = newColor;
+    }
+
+    public Color TimeLerpColor(Color oldColor, Color newColor)
+    {
+        Color resultingColor;
+
+        Vector4 targetVector4 = newColor;
+        Vector4 resultingVector4 = oldColor;
+
+        float dt = Time.deltaTime;
+
+        // Moves at most 1 unit per second in RGBA space; e.g. white to black takes about 1.7
+        // seconds.
+        resultingVector4 = Vector4.MoveTowards(resultingVector4, targetVector4, dt);
+        resultingColor = resultingVector4;
+
+        return resultingColor;
+
+    }
+}
