@@ -167,39 +167,10 @@ namespace UnityEngine
 			return SmoothDamp(current, target, ref currentVelocity, smoothTime, maxSpeed, deltaTime);
 		}
 
-		static Func<float> deltaTimeSource;
-
-		// Time.deltaTime, the default deltaTime of the SmoothDamp overloads. Looked up by name so these maths
-		// files build on their own, before or without the UnityEngine.Time stand-in.
+		// Time.deltaTime, the default deltaTime of the SmoothDamp overloads.
 		internal static float FrameDeltaTime
 		{
-			get
-			{
-				if (deltaTimeSource == null)
-				{
-					deltaTimeSource = FindDeltaTimeSource();
-				}
-				return deltaTimeSource();
-			}
-		}
-
-		static Func<float> FindDeltaTimeSource()
-		{
-			Type time = typeof(Mathf).Assembly.GetType("UnityEngine.Time");
-			if (time != null)
-			{
-				PropertyInfo property = time.GetProperty("deltaTime", BindingFlags.Public | BindingFlags.Static);
-				if (property != null && property.PropertyType == typeof(float))
-				{
-					return (Func<float>)property.GetGetMethod().CreateDelegate(typeof(Func<float>));
-				}
-				FieldInfo field = time.GetField("deltaTime", BindingFlags.Public | BindingFlags.Static);
-				if (field != null && field.FieldType == typeof(float))
-				{
-					return () => (float)field.GetValue(null);
-				}
-			}
-			throw new InvalidOperationException("UnityEngine.Time.deltaTime is needed by SmoothDamp but is not defined.");
+			get { return Time.deltaTime; }
 		}
 	}
 }

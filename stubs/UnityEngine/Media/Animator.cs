@@ -1,0 +1,7 @@
+// Stand-in for UnityEngine.Animator (Unity engine replacement, audio, animation and particles).
+namespace UnityEngine
+{
+	public class Animator : Behaviour
+	{
+	}
+}

@@ -1,0 +1,7 @@
+// Stand-in for UnityEngine.CombineInstance (Unity engine replacement, rendering).
+namespace UnityEngine
+{
+	public struct CombineInstance
+	{
+	}
+}

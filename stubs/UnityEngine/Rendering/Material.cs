@@ -1,0 +1,7 @@
+// Stand-in for UnityEngine.Material (Unity engine replacement, rendering).
+namespace UnityEngine
+{
+	public class Material : Object
+	{
+	}
+}

@@ -1,0 +1,7 @@
+// Stand-in for UnityEngine.RenderTexture (Unity engine replacement, rendering).
+namespace UnityEngine
+{
+	public class RenderTexture : Texture
+	{
+	}
+}

@@ -1,0 +1,7 @@
+// Stand-in for UnityEngine.Texture (Unity engine replacement, rendering).
+namespace UnityEngine
+{
+	public class Texture : Object
+	{
+	}
+}

@@ -1,0 +1,7 @@
+// Stand-in for UnityEngine.TrailRenderer (Unity engine replacement, rendering).
+namespace UnityEngine
+{
+	public class TrailRenderer : Renderer
+	{
+	}
+}

@@ -1,0 +1,7 @@
+// Stand-in for UnityEngine.CanvasRenderer (Unity engine replacement, UI and event system).
+namespace UnityEngine
+{
+	public class CanvasRenderer : Component
+	{
+	}
+}
