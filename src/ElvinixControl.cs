@@ -168,7 +168,7 @@ public class ElvinixControl : MonoBehaviour
 	{		
 		get
 		{
-			return elvinixState != ElvinixStates.Idle && elvinixState != ElvinixStates.Walking && elvinixState != ElvinixStates.Climbing && elvinixState != ElvinixStates.Behaviour;
+			return elvinixState != ElvinixStates.Flying && elvinixState != ElvinixStates.Walking && elvinixState != ElvinixStates.Climbing && elvinixState != ElvinixStates.Behaviour;
 		}
 	}
 	

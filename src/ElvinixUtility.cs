@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using UnityEngine;
 
 public static class ElvinixUtility {
-	public static T Random<T>(T[] items) {
+	public static T Random<T>(this T[] items) {
 		// Null or empty input returns default(T), so null for reference types.
 		if (items != null && items.Length > 0) {
 			if (items.Length > 1) {

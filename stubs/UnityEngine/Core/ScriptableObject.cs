@@ -20,6 +20,15 @@ namespace UnityEngine
 			return instance;
 		}
 
+		// As in Unity, the copy gets Awake and OnEnable after its serialized data was copied.
+		internal override Object CloneAsset()
+		{
+			Object copy = base.CloneAsset();
+			Messages.Invoke(copy, "Awake");
+			Messages.Invoke(copy, "OnEnable");
+			return copy;
+		}
+
 		internal override void DestroyNow()
 		{
 			if (!destroyed)

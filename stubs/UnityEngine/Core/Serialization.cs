@@ -178,6 +178,7 @@ namespace UnityEngine
 		}
 
 		// ---- JSON ----
+		// Object references are written as Unity writes them: {"instanceID": id} of a live object.
 
 		internal static void Overwrite(JsonElement json, object target)
 		{
@@ -185,7 +186,7 @@ namespace UnityEngine
 			foreach (JsonProperty property in json.EnumerateObject())
 			{
 				FieldInfo f = fields.FirstOrDefault(x => x.Name == property.Name);
-				if (f != null && !typeof(Object).IsAssignableFrom(f.FieldType))
+				if (f != null)
 				{
 					f.SetValue(target, Convert(property.Value, f.FieldType, f.GetValue(target)));
 				}
@@ -236,7 +237,13 @@ namespace UnityEngine
 			}
 			if (typeof(Object).IsAssignableFrom(t))
 			{
-				return current;
+				JsonElement id;
+				if (json.ValueKind != JsonValueKind.Object || !json.TryGetProperty("instanceID", out id))
+				{
+					return current;
+				}
+				int instanceId = id.GetInt32();
+				return Object.live.FirstOrDefault(o => o.instanceId == instanceId && t.IsInstanceOfType(o));
 			}
 			object target = current ?? Activator.CreateInstance(t, true);
 			if (!t.IsValueType && current == null)
