@@ -1,0 +1,53 @@
+// Stand-in for UnityEngine.AndroidJavaObject and AndroidJavaClass (Unity engine replacement, services):
+// there is no Android here, so no Java object is reached: construction succeeds, calls do nothing and every
+// value asked for is default(T), which is how the callers see an absent plug-in.
+using System;
+
+namespace UnityEngine
+{
+	public class AndroidJavaObject : IDisposable
+	{
+		public AndroidJavaObject(string className, params object[] args)
+		{
+		}
+
+		public void Call(string methodName, params object[] args)
+		{
+		}
+
+		public T Call<T>(string methodName, params object[] args)
+		{
+			return default(T);
+		}
+
+		public void CallStatic(string methodName, params object[] args)
+		{
+		}
+
+		public T CallStatic<T>(string methodName, params object[] args)
+		{
+			return default(T);
+		}
+
+		public T Get<T>(string fieldName)
+		{
+			return default(T);
+		}
+
+		public T GetStatic<T>(string fieldName)
+		{
+			return default(T);
+		}
+
+		public void Dispose()
+		{
+		}
+	}
+
+	public class AndroidJavaClass : AndroidJavaObject
+	{
+		public AndroidJavaClass(string className) : base(className)
+		{
+		}
+	}
+}
