@@ -1,7 +1,28 @@
-// Stand-in for UnityEngine.EventSystems.PointerEventData (Unity engine replacement, UI and event system).
+// Stand-in for UnityEngine.EventSystems.PointerEventData (Unity engine replacement, UI and event system): a
+// pointer's screen position, button and the objects it pressed or entered.
 namespace UnityEngine.EventSystems
 {
 	public class PointerEventData : BaseEventData
 	{
+		public enum InputButton { Left = 0, Right = 1, Middle = 2 }
+
+		public PointerEventData(EventSystem eventSystem) : base(eventSystem)
+		{
+			pointerId = -1;
+		}
+
+		public int pointerId { get; set; }
+		public Vector2 position { get; set; }
+		public Vector2 delta { get; set; }
+		public Vector2 pressPosition { get; set; }
+		public InputButton button { get; set; }
+		public int clickCount { get; set; }
+		public float clickTime { get; set; }
+		public bool eligibleForClick { get; set; }
+		public GameObject pointerEnter { get; set; }
+		public GameObject pointerPress { get; set; }
+		public GameObject rawPointerPress { get; set; }
+		public RaycastResult pointerCurrentRaycast { get; set; }
+		public RaycastResult pointerPressRaycast { get; set; }
 	}
 }

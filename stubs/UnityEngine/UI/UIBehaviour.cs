@@ -1,7 +1,17 @@
-// Stand-in for UnityEngine.EventSystems.UIBehaviour (Unity engine replacement, UI and event system).
+// Stand-in for UnityEngine.EventSystems.UIBehaviour (Unity engine replacement, UI and event system): the base of
+// the UI components.
 namespace UnityEngine.EventSystems
 {
-	public class UIBehaviour : MonoBehaviour
+	public abstract class UIBehaviour : MonoBehaviour
 	{
+		public virtual bool IsActive()
+		{
+			return isActiveAndEnabled;
+		}
+
+		public bool IsDestroyed()
+		{
+			return this == null;
+		}
 	}
 }
