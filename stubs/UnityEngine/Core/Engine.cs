@@ -86,6 +86,7 @@ namespace UnityEngine
 			RunInvocations();
 			ResumeCoroutines(c => !(c.waitingOn is WaitForEndOfFrame) && !(c.waitingOn is WaitForFixedUpdate));
 			SendToAll("LateUpdate");
+			SendToAll("OnGUI");
 			ResumeCoroutines(c => c.waitingOn is WaitForEndOfFrame);
 			Application.UpdateLoading();
 			RunDestroys();
