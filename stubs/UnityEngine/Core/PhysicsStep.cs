@@ -3,8 +3,10 @@ namespace UnityEngine
 {
 	public static partial class Physics
 	{
+		// Called once per fixed step by Engine.Step, after FixedUpdate, as Unity's physics step.
 		internal static void Simulate(float step)
 		{
+			Rigidbody.StepAll(step);
 		}
 	}
 }

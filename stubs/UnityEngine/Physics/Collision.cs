@@ -1,7 +1,31 @@
-// Stand-in for UnityEngine.Collision (Unity engine replacement, physics).
+// Stand-in for UnityEngine.Collision (Unity engine replacement, physics): what an OnCollision message carries; the host makes it.
 namespace UnityEngine
 {
 	public class Collision
 	{
+		readonly Collider m_Collider;
+		readonly Vector3 m_RelativeVelocity;
+
+		/// <summary>Stand-in only: the host builds the collision it sends with SendMessage("OnCollisionEnter", collision).</summary>
+		public Collision(Collider collider, Vector3 relativeVelocity)
+		{
+			m_Collider = collider;
+			m_RelativeVelocity = relativeVelocity;
+		}
+
+		// The collider that was hit, and the relative linear velocity of the two bodies.
+		public Collider collider { get { return m_Collider; } }
+		public Vector3 relativeVelocity { get { return m_RelativeVelocity; } }
+		public Rigidbody rigidbody { get { return m_Collider != null ? m_Collider.attachedRigidbody : null; } }
+		public GameObject gameObject { get { return m_Collider != null ? m_Collider.gameObject : null; } }
+
+		public Transform transform
+		{
+			get
+			{
+				Rigidbody body = rigidbody;
+				return body != null ? body.transform : m_Collider != null ? m_Collider.transform : null;
+			}
+		}
 	}
 }
