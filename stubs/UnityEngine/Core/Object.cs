@@ -219,7 +219,7 @@ namespace UnityEngine
 			Component c = o as Component;
 			if (c != null)
 			{
-				return c.gameObject.activeInHierarchy;
+				return c.go != null && c.go.activeInHierarchy;
 			}
 			GameObject go = o as GameObject;
 			if (go != null)

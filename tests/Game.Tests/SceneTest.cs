@@ -1,0 +1,41 @@
+using System;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+// The engine stand-in and the game keep static state, so tests run one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// Base of every test: a fresh engine, and a temporary folder as persistentDataPath.
+/// </summary>
+public abstract class SceneTest : IDisposable
+{
+	protected readonly string dataPath = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
+
+	protected SceneTest()
+	{
+		Engine.Reset();
+		Debug.WriteToConsole = false;
+		Directory.CreateDirectory(dataPath);
+		Application.persistentDataPath = dataPath;
+	}
+
+	public virtual void Dispose()
+	{
+		Engine.Reset();
+		Directory.Delete(dataPath, true);
+	}
+
+	/// <summary>Runs frames of 1/60 s for the given time.</summary>
+	protected static void Run(float seconds)
+	{
+		Engine.Run(seconds);
+	}
+
+	protected static bool Logged(LogType type, string part)
+	{
+		return Debug.Messages.Any(m => m.Key == type && m.Value.Contains(part));
+	}
+}
