@@ -127,6 +127,18 @@ namespace UnityEngine
 			}
 		}
 
+		/// <summary>
+		/// Stand-in only: marks a game object as a prefab asset, as Unity's prefabs live outside the scene:
+		/// it and its children are never awakened or updated and no finder sees them; Instantiate makes
+		/// ordinary scene copies of it.
+		/// </summary>
+		public static GameObject MakePrefab(GameObject prefab)
+		{
+			prefab.isAsset = true;
+			Lifecycle.RefreshHierarchy(prefab);
+			return prefab;
+		}
+
 		/// <summary>Sends OnApplicationPause to every active script, as the host does when the app is paused.</summary>
 		public static void SendApplicationPause(bool paused)
 		{
