@@ -51,7 +51,7 @@ public static class ElvinixSystem
                 Vector3 cameraPosition = mainCamera.transform.position;
                 Quaternion cameraRotation = mainCamera.transform.rotation;
                 Vector3 cameraForward = cameraRotation * Vector3.forward;
-                Plane[] planes = GeometryUtility.CalculateFrustumPlanes(worldToCameraMatrix);
+                Plane[] planes = GeometryUtility.CalculateFrustumPlanes(mainCamera.projectionMatrix * worldToCameraMatrix);
 
                 for (int i = 0; i < spawners.Count; i++)
                 {
@@ -1247,9 +1247,9 @@ public static class ElvinixSystem
             {
                 soundClip = audioClip;
                 pingStart = start;
-                pingLength = letterIndex;
+                pingLength = appendMiss ? letterIndex - 1 : letterIndex;
                 // Letters of the group after index. For "sh" pinged from 's' at 0, the length 2
-                // gives 1. The '*' counted in letterIndex is taken off again below.
+                // gives 1. The '*' counted in letterIndex is taken off pingLength above and digraphEnd below.
                 digraphEnd = letterIndex - 1 - (index - start);
 
                 if (appendMiss)
