@@ -9,8 +9,8 @@ public class RimlightController : MonoBehaviour {
     
     // Use this for initialization
     void Start () {
-        // Pushes white first, then the target is reached by fading in Update.
-        Shader.SetGlobalColor(shaderPropertyName, currentColor);
+        // Pushes the target colour at once and syncs currentColor; Update fades only after SetNewColor.
+        Shader.SetGlobalColor(shaderPropertyName, targetColor);
         currentColor = targetColor;
     }
 	
