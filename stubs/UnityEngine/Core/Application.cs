@@ -53,6 +53,10 @@ namespace UnityEngine
 				loadedLevel = 0;
 				loadedLevelName = "";
 				quitRequested = false;
+				levelNames.Clear();
+				platform = DefaultPlatform();
+				internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+				targetFrameRate = -1;
 			};
 		}
 
