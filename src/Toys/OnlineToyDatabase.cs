@@ -44,20 +44,28 @@ namespace Toys
         }
 
         /// <summary>
-        /// Starts the check; false when there is no internet connection or a check is still running.
+        /// Starts the check; false when a check is still running, or when there is no internet connection
+        /// (then DownloadError says so). The outcome of an earlier check is cleared first.
         /// </summary>
         public static bool CheckForUpdates()
         {
-            if (Application.internetReachability == NetworkReachability.NotReachable || IsCheckingForUpdates || IsDownloading)
+            if (IsCheckingForUpdates || IsDownloading)
             {
                 return false;
             }
 
-            databasePath = Path.Combine(Application.persistentDataPath, DatabaseFileName);
             SuccessfulDownload = false;
             DownloadError = null;
+            if (Application.internetReachability == NetworkReachability.NotReachable)
+            {
+                DownloadError = "No internet connection.";
+                return false;
+            }
+
+            databasePath = Path.Combine(Application.persistentDataPath, DatabaseFileName);
             IsCheckingForUpdates = true;
-            indexRequest = client.GetStringAsync(IndexUrl);
+            // Run as a task, so a bad IndexUrl is reported through DownloadError too.
+            indexRequest = Task.Run(() => client.GetStringAsync(IndexUrl));
             return true;
         }
 
@@ -66,40 +74,61 @@ namespace Toys
             if (IsCheckingForUpdates && indexRequest.IsCompleted)
             {
                 IsCheckingForUpdates = false;
-                if (indexRequest.IsFaulted)
+                if (!indexRequest.IsCompletedSuccessfully)
                 {
-                    DownloadError = indexRequest.Exception.GetBaseException().Message;
+                    DownloadError = ErrorOf(indexRequest);
                     return;
                 }
 
-                Index index = JsonUtility.FromJson<Index>(indexRequest.Result);
-                if (index.version > SavedVersion())
+                try
                 {
-                    IsDownloading = true;
-                    downloadRequest = Download(new Uri(new Uri(IndexUrl), index.database), databasePath);
+                    Index index = JsonUtility.FromJson<Index>(indexRequest.Result);
+                    if (index.version > SavedVersion())
+                    {
+                        downloadRequest = Download(new Uri(new Uri(IndexUrl), index.database), databasePath);
+                        IsDownloading = true;
+                    }
+                }
+                catch (Exception e)
+                {
+                    DownloadError = "Invalid toy database index: " + e.Message;
                 }
             }
             else if (IsDownloading && downloadRequest.IsCompleted)
             {
                 IsDownloading = false;
-                if (downloadRequest.IsFaulted)
+                if (downloadRequest.IsCompletedSuccessfully)
                 {
-                    DownloadError = downloadRequest.Exception.GetBaseException().Message;
+                    SuccessfulDownload = true;
                 }
                 else
                 {
-                    SuccessfulDownload = true;
+                    DownloadError = ErrorOf(downloadRequest);
                 }
             }
         }
 
+        /// <summary>
+        /// Why a request failed; a request that timed out is cancelled rather than faulted.
+        /// </summary>
+        private static string ErrorOf(Task request)
+        {
+            return request.Exception != null ? request.Exception.GetBaseException().Message : "The request timed out.";
+        }
+
+        /// <summary>
+        /// The version of the saved database; 0 when there is none or it cannot be read, so it is downloaded again.
+        /// </summary>
         private static int SavedVersion()
         {
-            if (!File.Exists(databasePath))
+            try
+            {
+                return File.Exists(databasePath) ? JsonUtility.FromJson<DatabaseVersion>(File.ReadAllText(databasePath)).version : 0;
+            }
+            catch (Exception)
             {
                 return 0;
             }
-            return JsonUtility.FromJson<DatabaseVersion>(File.ReadAllText(databasePath)).version;
         }
 
         private static async Task Download(Uri url, string path)

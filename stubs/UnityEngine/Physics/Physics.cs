@@ -62,6 +62,24 @@ namespace UnityEngine
 			return RaycastAll(new Ray(origin, direction), maxDistance, layerMask);
 		}
 
+		// Colliders touching or inside the sphere (triggers too), on layers in the mask; each tested by its world bounds.
+		public static Collider[] OverlapSphere(Vector3 position, float radius, int layerMask = AllLayers)
+		{
+			List<Collider> found = new List<Collider>();
+			foreach (Collider c in Collider.Live().ToArray())
+			{
+				if (c.InScene() && (layerMask & (1 << c.gameObject.layer)) != 0)
+				{
+					Bounds b = c.bounds;
+					if ((Vector3.Max(b.min, Vector3.Min(b.max, position)) - position).sqrMagnitude <= radius * radius)
+					{
+						found.Add(c);
+					}
+				}
+			}
+			return found.ToArray();
+		}
+
 		// Enabled colliders on active objects whose layer is in the mask; triggers are hit too (Unity's default).
 		static List<RaycastHit> Cast(Ray ray, float maxDistance, int layerMask)
 		{
