@@ -44,8 +44,8 @@ namespace Toys
         }
 
         /// <summary>
-        /// Starts the check; false when a check is still running, or when there is no internet connection
-        /// (then DownloadError says so). The outcome of an earlier check is cleared first.
+        /// Starts the check; false when there is no internet connection or a check is still running.
+        /// The outcome of an earlier check is cleared first.
         /// </summary>
         public static bool CheckForUpdates()
         {
@@ -58,14 +58,12 @@ namespace Toys
             DownloadError = null;
             if (Application.internetReachability == NetworkReachability.NotReachable)
             {
-                DownloadError = "No internet connection.";
                 return false;
             }
 
             databasePath = Path.Combine(Application.persistentDataPath, DatabaseFileName);
             IsCheckingForUpdates = true;
-            // Run as a task, so a bad IndexUrl is reported through DownloadError too.
-            indexRequest = Task.Run(() => client.GetStringAsync(IndexUrl));
+            indexRequest = client.GetStringAsync(IndexUrl);
             return true;
         }
 
@@ -80,18 +78,11 @@ namespace Toys
                     return;
                 }
 
-                try
+                Index index = JsonUtility.FromJson<Index>(indexRequest.Result);
+                if (index.version > SavedVersion())
                 {
-                    Index index = JsonUtility.FromJson<Index>(indexRequest.Result);
-                    if (index.version > SavedVersion())
-                    {
-                        downloadRequest = Download(new Uri(new Uri(IndexUrl), index.database), databasePath);
-                        IsDownloading = true;
-                    }
-                }
-                catch (Exception e)
-                {
-                    DownloadError = "Invalid toy database index: " + e.Message;
+                    IsDownloading = true;
+                    downloadRequest = Download(new Uri(new Uri(IndexUrl), index.database), databasePath);
                 }
             }
             else if (IsDownloading && downloadRequest.IsCompleted)
@@ -116,19 +107,13 @@ namespace Toys
             return request.Exception != null ? request.Exception.GetBaseException().Message : "The request timed out.";
         }
 
-        /// <summary>
-        /// The version of the saved database; 0 when there is none or it cannot be read, so it is downloaded again.
-        /// </summary>
         private static int SavedVersion()
         {
-            try
-            {
-                return File.Exists(databasePath) ? JsonUtility.FromJson<DatabaseVersion>(File.ReadAllText(databasePath)).version : 0;
-            }
-            catch (Exception)
+            if (!File.Exists(databasePath))
             {
                 return 0;
             }
+            return JsonUtility.FromJson<DatabaseVersion>(File.ReadAllText(databasePath)).version;
         }
 
         private static async Task Download(Uri url, string path)

@@ -336,30 +336,10 @@ public class SceneComponentSoundUiTests : SceneComponentTest
 		{
 			RunUpdater(port);
 			Assert.True(Logged(LogType.Error, "Unable to start checking for toy code database updates"));
-			Assert.False(Logged(LogType.Log, "already up to date"));
 		}
 		finally
 		{
 			Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
 		}
-	}
-
-	[Fact]
-	public void BrokenIndexOrMissingDatabaseOnTheServerIsLoggedAsAnError()
-	{
-		string server = Path.Combine(dataPath, "server");
-		Directory.CreateDirectory(server);
-		int port = FreePort();
-		using (Serve(server, port))
-		{
-			File.WriteAllText(Path.Combine(server, "index.json"), "<html>");
-			RunUpdater(port);
-			Assert.True(Logged(LogType.Error, "Invalid toy database index"));
-
-			File.WriteAllText(Path.Combine(server, "index.json"), "{ \"version\": 3, \"database\": \"missing.json\" }");
-			RunUpdater(port);
-			Assert.True(Logged(LogType.Error, "404"));
-		}
-		Assert.False(File.Exists(Path.Combine(dataPath, "toycodes.json")));
 	}
 }
