@@ -19,6 +19,8 @@ public class ElvinixMovement : ElvinixStateBehaviour
     private Vector3 target;
     private bool hasTarget;
 
+    private ElvinixResetor resetor;
+
     public ElvinixMovementArea MovementArea
     {
         get { return movementArea; }
@@ -31,7 +33,6 @@ public class ElvinixMovement : ElvinixStateBehaviour
 
     public bool MovingOnGround
     {
-        get { return movingOnGround; }
         set { movingOnGround = value; }
     }
 
@@ -48,6 +49,8 @@ public class ElvinixMovement : ElvinixStateBehaviour
 
     private void Start()
     {
+        resetor = GetComponent<ElvinixResetor>();
+
         // Runs before ElvinixControl hands its first state to the state behaviours, so a ground
         // creature starts out walking.
         GetComponent<ElvinixControl>().SetStateIfState(MovementState, ElvinixStates.Flying);
@@ -93,6 +96,11 @@ public class ElvinixMovement : ElvinixStateBehaviour
         if (IsFree(newState))
         {
             hasTarget = false;
+        }
+        // Where it was last free is its home point, until a caller of SetReset picks another.
+        else if (IsFree(oldState) && resetor != null)
+        {
+            resetor.SetReset(transform);
         }
     }
 
