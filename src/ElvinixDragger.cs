@@ -182,9 +182,9 @@ public class ElvinixDragger : InteractableObject
 
                     elvinixControl.SetState(ElvinixStates.Tossed);
 
-                    // Direction comes from the newest sample only, flattened to screen x/y. It is
+                    // Direction comes from the same strongest sample (vDiff), flattened to screen x/y. It is
                     // then pushed away from the camera by throwForwardForce and renormalized.
-                    Vector3 shootDir = new Vector3(previous1Velocity.x, previous1Velocity.y, 0).normalized;
+                    Vector3 shootDir = new Vector3(vDiff.x, vDiff.y, 0).normalized;
                     shootDir += (transform.position - Camera.main.transform.position).normalized * throwForwardForce;
                     shootDir.Normalize();
 

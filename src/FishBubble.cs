@@ -36,9 +36,8 @@ public class FishBubble : InteractableObject
             Pop();
         }
 
-        // Random.onUnitSphere has length 1, so this wobble never grows past unit force, and
-        // randomForceAmount is not applied.
-        GetComponent<Rigidbody>().AddForce(Random.onUnitSphere, ForceMode.Force);
+        // Random wobble of randomForceAmount every frame.
+        GetComponent<Rigidbody>().AddForce(Random.onUnitSphere * randomForceAmount, ForceMode.Force);
     }
 
     private void OnCollisionEnter(Collision collision)
