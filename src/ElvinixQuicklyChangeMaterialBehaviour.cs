@@ -20,9 +20,8 @@ public class ElvinixQuicklyChangeMaterialBehaviour : ElvinixBehaviour
     protected override void UpdateBehaviour(float dt)
     {
         timer += dt;
-        // Runs while timer is below playTime and resets it to zero each time, so with a positive
-        // playTime the change is triggered again every frame.
-        if (timer < playTime)
+        // Fires each time timer reaches playTime, then restarts the timer.
+        if (timer >= playTime)
         {
             // Do change behaviour
             timer = 0.0f;

@@ -24,6 +24,9 @@ public class ElvinixSitBehaviour : ElvinixBehaviour
 
     public override void Initialize(ElvinixControl elvinix, ElvinixControl[] nemies)
     {
+        // The partner to sit on is picked at random from the nemies found.
+        ElvinixControl other = ElvinixUtility.Random(nemies);
+        Initialize(elvinix, other, activeTime);
     }
 
     public override void Initialize(ElvinixControl me, ElvinixControl other, float activeTime)

@@ -45,7 +45,7 @@ public class ElvinixStompingBehaviour : ElvinixBehaviour
         // Physics is switched off so the rigidbody does not fight the scale and rotation changes.
         this.me.PhysicsActive = false;
 
-        originalScale = me.transform.localScale;
+        originalScale = childTransform.localScale;
 		startRotation = me.transform.rotation;
         elapsedTime = 0;
 
