@@ -212,9 +212,7 @@ public class ElvinixFlyBehaviour : ElvinixBehaviour {
                 elvinixScaler.SetScaleAtScreen(1);               
                 
 
-                // The lerp factor here is movementTime rather than 1, so Lerp clamps it and
-                // reaches centerPoint only when movementTime is at least 1.
-                rigidbody.MovePosition(Vector3.Lerp(startPosition, centerPoint, movementTime));
+                rigidbody.MovePosition(centerPoint);
                 rigidbody.rotation = lookingRotation;
 
                 isMoving = false;
