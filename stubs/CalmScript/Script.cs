@@ -185,11 +185,6 @@ namespace CalmScript
 			listeners.Add(new KeyValuePair<IChannelListener, string>(listener, messageName));
 		}
 
-		public void RemoveListener(IChannelListener listener, string messageName)
-		{
-			listeners.RemoveAll(l => l.Key == listener && l.Value == messageName);
-		}
-
 		public void Broadcast(string messageName, params object[] args)
 		{
 			foreach (KeyValuePair<IChannelListener, string> listener in listeners.ToArray())

@@ -146,7 +146,6 @@ namespace UnityEngine
 			}
 			loadedLevel = index;
 			loadedLevelName = name;
-			Time.levelLoadTime = Time.time;
 		}
 	}
 }

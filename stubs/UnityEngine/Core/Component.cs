@@ -50,19 +50,9 @@ namespace UnityEngine
 			return go.GetComponent(type);
 		}
 
-		public Component GetComponent(string type)
-		{
-			return go.GetComponent(type);
-		}
-
 		public T[] GetComponents<T>()
 		{
 			return go.GetComponents<T>();
-		}
-
-		public Component[] GetComponents(Type type)
-		{
-			return go.GetComponents(type);
 		}
 
 		public T GetComponentInChildren<T>()
@@ -75,11 +65,6 @@ namespace UnityEngine
 			return go.GetComponentInChildren<T>(includeInactive);
 		}
 
-		public Component GetComponentInChildren(Type type)
-		{
-			return go.GetComponentInChildren(type);
-		}
-
 		public T[] GetComponentsInChildren<T>()
 		{
 			return go.GetComponentsInChildren<T>(false);
@@ -90,59 +75,9 @@ namespace UnityEngine
 			return go.GetComponentsInChildren<T>(includeInactive);
 		}
 
-		public Component[] GetComponentsInChildren(Type type, bool includeInactive = false)
-		{
-			return go.GetComponentsInChildren(type, includeInactive);
-		}
-
-		public T GetComponentInParent<T>()
-		{
-			return go.GetComponentInParent<T>();
-		}
-
-		public T[] GetComponentsInParent<T>(bool includeInactive = false)
-		{
-			return go.GetComponentsInParent<T>(includeInactive);
-		}
-
-		public void SendMessage(string methodName)
-		{
-			go.SendMessage(methodName);
-		}
-
-		public void SendMessage(string methodName, object value)
+		public void SendMessage(string methodName, object value = null)
 		{
 			go.SendMessage(methodName, value);
-		}
-
-		public void SendMessage(string methodName, object value, SendMessageOptions options)
-		{
-			go.SendMessage(methodName, value, options);
-		}
-
-		public void SendMessage(string methodName, SendMessageOptions options)
-		{
-			go.SendMessage(methodName, options);
-		}
-
-		public void BroadcastMessage(string methodName)
-		{
-			go.BroadcastMessage(methodName);
-		}
-
-		public void BroadcastMessage(string methodName, object parameter)
-		{
-			go.BroadcastMessage(methodName, parameter);
-		}
-
-		public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options)
-		{
-			go.BroadcastMessage(methodName, parameter, options);
-		}
-
-		public void BroadcastMessage(string methodName, SendMessageOptions options)
-		{
-			go.BroadcastMessage(methodName, options);
 		}
 
 		internal override void DestroyNow()
@@ -198,8 +133,6 @@ namespace UnityEngine
 
 	public class MonoBehaviour : Behaviour
 	{
-		public bool useGUILayout { get; set; }
-
 		public Coroutine StartCoroutine(IEnumerator routine)
 		{
 			if (!gameObject.activeInHierarchy)
@@ -210,40 +143,9 @@ namespace UnityEngine
 			return Engine.StartCoroutine(this, routine);
 		}
 
-		public Coroutine StartCoroutine(string methodName)
-		{
-			return StartCoroutine(methodName, null);
-		}
-
-		public Coroutine StartCoroutine(string methodName, object value)
-		{
-			IEnumerator routine = Messages.Call(this, methodName, value, value != null) as IEnumerator;
-			return routine == null ? null : StartCoroutine(routine);
-		}
-
-		public void StopCoroutine(Coroutine routine)
-		{
-			Engine.StopCoroutine(routine);
-		}
-
-		public void StopCoroutine(IEnumerator routine)
-		{
-			Engine.StopCoroutine(this, routine);
-		}
-
-		public void StopAllCoroutines()
-		{
-			Engine.StopCoroutines(this);
-		}
-
 		public void Invoke(string methodName, float time)
 		{
-			Engine.Invoke(this, methodName, time, -1f);
-		}
-
-		public void InvokeRepeating(string methodName, float time, float repeatRate)
-		{
-			Engine.Invoke(this, methodName, time, repeatRate);
+			Engine.Invoke(this, methodName, time);
 		}
 
 		public void CancelInvoke()
@@ -254,11 +156,6 @@ namespace UnityEngine
 		public void CancelInvoke(string methodName)
 		{
 			Engine.CancelInvoke(this, methodName);
-		}
-
-		public bool IsInvoking(string methodName)
-		{
-			return Engine.IsInvoking(this, methodName);
 		}
 
 		public static void print(object message)

@@ -49,11 +49,6 @@ namespace UnityEngine
 			Write(LogType.Log, message);
 		}
 
-		public static void LogFormat(string format, params object[] args)
-		{
-			Write(LogType.Log, string.Format(format, args));
-		}
-
 		public static void LogWarning(object message)
 		{
 			Write(LogType.Warning, message);
@@ -62,11 +57,6 @@ namespace UnityEngine
 		public static void LogWarning(object message, Object context)
 		{
 			Write(LogType.Warning, message);
-		}
-
-		public static void LogWarningFormat(string format, params object[] args)
-		{
-			Write(LogType.Warning, string.Format(format, args));
 		}
 
 		public static void LogError(object message)
@@ -79,11 +69,6 @@ namespace UnityEngine
 			Write(LogType.Error, message);
 		}
 
-		public static void LogErrorFormat(string format, params object[] args)
-		{
-			Write(LogType.Error, string.Format(format, args));
-		}
-
 		public static void LogException(Exception exception)
 		{
 			Write(LogType.Exception, exception);
@@ -92,14 +77,6 @@ namespace UnityEngine
 		public static void LogException(Exception exception, Object context)
 		{
 			Write(LogType.Exception, exception);
-		}
-
-		public static void DrawLine(Vector3 start, Vector3 end)
-		{
-		}
-
-		public static void DrawLine(Vector3 start, Vector3 end, Color color)
-		{
 		}
 
 		public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration)
@@ -114,8 +91,5 @@ namespace UnityEngine
 		{
 		}
 
-		public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration)
-		{
-		}
 	}
 }

@@ -15,7 +15,6 @@ namespace UnityEngine
 	public sealed class Coroutine : YieldInstruction
 	{
 		internal MonoBehaviour owner;
-		internal IEnumerator routine;
 		internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
 		internal object waitingOn;
 		internal float resumeAt;
@@ -54,7 +53,6 @@ namespace UnityEngine
 			internal MonoBehaviour owner;
 			internal string method;
 			internal float at;
-			internal float repeatRate;
 		}
 
 		// Other stand-in parts clear their state here when the host resets the engine.
@@ -75,11 +73,9 @@ namespace UnityEngine
 			{
 				fixedTimeAccumulator -= Time.fixedDeltaTime;
 				Time.deltaTime = Time.fixedDeltaTime;
-				Time.inFixedTimeStep = true;
 				SendToAll("FixedUpdate");
 				Physics.Simulate(Time.fixedDeltaTime);
 				ResumeCoroutines(c => c.waitingOn is WaitForFixedUpdate);
-				Time.inFixedTimeStep = false;
 				Time.deltaTime = frameDelta;
 			}
 			SendToAll("Update");
@@ -209,7 +205,7 @@ namespace UnityEngine
 
 		internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
 		{
-			Coroutine c = new Coroutine { owner = owner, routine = routine };
+			Coroutine c = new Coroutine { owner = owner };
 			c.stack.Push(routine);
 			coroutines.Add(c);
 			Advance(c);
@@ -292,25 +288,6 @@ namespace UnityEngine
 			c.done = true;
 		}
 
-		internal static void StopCoroutine(Coroutine routine)
-		{
-			if (routine != null)
-			{
-				routine.done = true;
-			}
-		}
-
-		internal static void StopCoroutine(MonoBehaviour owner, IEnumerator routine)
-		{
-			foreach (Coroutine c in coroutines)
-			{
-				if (c.owner == owner && c.routine == routine)
-				{
-					c.done = true;
-				}
-			}
-		}
-
 		internal static void StopCoroutines(MonoBehaviour owner)
 		{
 			foreach (Coroutine c in coroutines)
@@ -324,19 +301,14 @@ namespace UnityEngine
 
 		// ---- Invoke ----
 
-		internal static void Invoke(MonoBehaviour owner, string method, float delay, float repeatRate)
+		internal static void Invoke(MonoBehaviour owner, string method, float delay)
 		{
-			invocations.Add(new Invocation { owner = owner, method = method, at = Time.time + delay, repeatRate = repeatRate });
+			invocations.Add(new Invocation { owner = owner, method = method, at = Time.time + delay });
 		}
 
 		internal static void CancelInvoke(MonoBehaviour owner, string method)
 		{
 			invocations.RemoveAll(i => ReferenceEquals(i.owner, owner) && (method == null || i.method == method));
-		}
-
-		internal static bool IsInvoking(MonoBehaviour owner, string method)
-		{
-			return invocations.Any(i => ReferenceEquals(i.owner, owner) && i.method == method);
 		}
 
 		static void RunInvocations()
@@ -347,14 +319,7 @@ namespace UnityEngine
 				{
 					continue;
 				}
-				if (i.repeatRate > 0f)
-				{
-					i.at += i.repeatRate;
-				}
-				else
-				{
-					invocations.Remove(i);
-				}
+				invocations.Remove(i);
 				if (!i.owner.destroyed && i.owner.go.activeInHierarchy)
 				{
 					Messages.Invoke(i.owner, i.method);

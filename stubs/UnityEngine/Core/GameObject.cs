@@ -111,8 +111,6 @@ namespace UnityEngine
 			Lifecycle.RefreshHierarchy(this);
 		}
 
-		public bool isStatic { get; set; }
-
 		// ---- components ----
 
 		public T AddComponent<T>() where T : Component
@@ -169,18 +167,6 @@ namespace UnityEngine
 			return null;
 		}
 
-		public Component GetComponent(string type)
-		{
-			foreach (Component c in components)
-			{
-				if (!c.destroyed && c.GetType().Name == type)
-				{
-					return c;
-				}
-			}
-			return null;
-		}
-
 		public T[] GetComponents<T>()
 		{
 			return components.Where(c => !c.destroyed && c is T).Cast<T>().ToArray();
@@ -199,11 +185,6 @@ namespace UnityEngine
 		public T GetComponentInChildren<T>(bool includeInactive)
 		{
 			return (T)(object)GetComponentInChildren(typeof(T), includeInactive);
-		}
-
-		public Component GetComponentInChildren(Type type)
-		{
-			return GetComponentInChildren(type, false);
 		}
 
 		public Component GetComponentInChildren(Type type, bool includeInactive)
@@ -227,45 +208,6 @@ namespace UnityEngine
 		public T[] GetComponentsInChildren<T>(bool includeInactive)
 		{
 			return SelfAndDescendants(includeInactive).SelectMany(go => go.GetComponents<T>()).ToArray();
-		}
-
-		public Component[] GetComponentsInChildren(Type type, bool includeInactive = false)
-		{
-			return SelfAndDescendants(includeInactive).SelectMany(go => go.GetComponents(type)).ToArray();
-		}
-
-		public T GetComponentInParent<T>()
-		{
-			return (T)(object)GetComponentInParent(typeof(T));
-		}
-
-		public Component GetComponentInParent(Type type)
-		{
-			for (Transform t = transformComponent; t != null; t = t.parentTransform)
-			{
-				if (t.gameObject.activeInHierarchy)
-				{
-					Component c = t.gameObject.GetComponent(type);
-					if (c != null)
-					{
-						return c;
-					}
-				}
-			}
-			return null;
-		}
-
-		public T[] GetComponentsInParent<T>(bool includeInactive = false)
-		{
-			List<T> found = new List<T>();
-			for (Transform t = transformComponent; t != null; t = t.parentTransform)
-			{
-				if (includeInactive || t.gameObject.activeInHierarchy)
-				{
-					found.AddRange(t.gameObject.GetComponents<T>());
-				}
-			}
-			return found.ToArray();
 		}
 
 		// Depth first, parent before children.
@@ -297,11 +239,6 @@ namespace UnityEngine
 			SendMessage(methodName, value, SendMessageOptions.RequireReceiver);
 		}
 
-		public void SendMessage(string methodName, SendMessageOptions options)
-		{
-			SendMessage(methodName, null, options);
-		}
-
 		public void SendMessage(string methodName, object value, SendMessageOptions options)
 		{
 			bool received = false;
@@ -329,11 +266,6 @@ namespace UnityEngine
 		public void BroadcastMessage(string methodName, object parameter)
 		{
 			BroadcastMessage(methodName, parameter, SendMessageOptions.RequireReceiver);
-		}
-
-		public void BroadcastMessage(string methodName, SendMessageOptions options)
-		{
-			BroadcastMessage(methodName, null, options);
 		}
 
 		public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options)
@@ -377,17 +309,6 @@ namespace UnityEngine
 				t = t.parentTransform;
 			}
 			return !rooted || t == null;
-		}
-
-		public static GameObject FindWithTag(string tag)
-		{
-			return FindGameObjectWithTag(tag);
-		}
-
-		public static GameObject FindGameObjectWithTag(string tag)
-		{
-			GameObject[] found = FindGameObjectsWithTag(tag);
-			return found.Length > 0 ? found[0] : null;
 		}
 
 		public static GameObject[] FindGameObjectsWithTag(string tag)

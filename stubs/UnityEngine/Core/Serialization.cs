@@ -257,7 +257,7 @@ namespace UnityEngine
 
 	static class Cloner
 	{
-		internal static Object Clone(Object original, Transform parent, bool setPose, Vector3 position, Quaternion rotation, bool worldSpace)
+		internal static Object Clone(Object original, bool setPose, Vector3 position, Quaternion rotation)
 		{
 			if (ReferenceEquals(original, null) || original.destroyed)
 			{
@@ -283,22 +283,8 @@ namespace UnityEngine
 				}
 			}
 			Transform t = copy.transform;
-			Transform sourceTransform = source.transform;
-			if (parent != null)
-			{
-				t.parentTransform = parent;
-				parent.children.Add(t);
-			}
-			if (setPose)
-			{
-				t.position = position;
-				t.rotation = rotation;
-			}
-			else if (parent == null || worldSpace)
-			{
-				t.position = sourceTransform.position;
-				t.rotation = sourceTransform.rotation;
-			}
+			t.position = setPose ? position : source.transform.position;
+			t.rotation = setPose ? rotation : source.transform.rotation;
 			Lifecycle.RefreshHierarchy(copy);
 			return original is Component ? map[original] : copy;
 		}

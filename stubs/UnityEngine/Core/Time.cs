@@ -9,13 +9,8 @@ namespace UnityEngine
 		public static float deltaTime { get; internal set; }
 		public static float unscaledTime { get; private set; }
 		public static float unscaledDeltaTime { get; private set; }
-		public static float realtimeSinceStartup { get; private set; }
-		public static float timeSinceLevelLoad { get { return time - levelLoadTime; } }
 		public static float fixedDeltaTime { get; set; } = 0.02f;
-		public static float fixedTime { get; private set; }
 		public static int frameCount { get; private set; }
-		public static bool inFixedTimeStep { get; internal set; }
-		internal static float levelLoadTime;
 
 		public static float timeScale
 		{
@@ -28,7 +23,6 @@ namespace UnityEngine
 			frameCount++;
 			unscaledDeltaTime = unscaledDelta;
 			unscaledTime += unscaledDelta;
-			realtimeSinceStartup += unscaledDelta;
 			deltaTime = unscaledDelta * scale;
 			time += deltaTime;
 		}
@@ -36,10 +30,9 @@ namespace UnityEngine
 		internal static void Reset()
 		{
 			scale = 1f;
-			time = deltaTime = unscaledTime = unscaledDeltaTime = realtimeSinceStartup = fixedTime = levelLoadTime = 0f;
+			time = deltaTime = unscaledTime = unscaledDeltaTime = 0f;
 			fixedDeltaTime = 0.02f;
 			frameCount = 0;
-			inFixedTimeStep = false;
 		}
 	}
 }

@@ -48,35 +48,6 @@ namespace UnityEngine
 			return -1;
 		}
 
-		// "" for an unnamed or out-of-range layer.
-		public static string LayerToName(int layer)
-		{
-			if (layer < 0 || layer >= layerNames.Length)
-			{
-				return "";
-			}
-			return layerNames[layer] ?? "";
-		}
-
-		// Names that match no layer are skipped.
-		public static int GetMask(params string[] layerNames)
-		{
-			if (layerNames == null)
-			{
-				throw new ArgumentNullException(nameof(layerNames));
-			}
-			int mask = 0;
-			foreach (string name in layerNames)
-			{
-				int layer = NameToLayer(name);
-				if (layer != -1)
-				{
-					mask |= 1 << layer;
-				}
-			}
-			return mask;
-		}
-
 		// Stand-in only, not in Unity: names a layer, as Unity's Tags and Layers settings would. Null or "" unnames it.
 		public static void SetLayerName(int layer, string name)
 		{

@@ -103,11 +103,6 @@ namespace UnityEngine
 			}
 		}
 
-		public Vector4 GetColumn(int index)
-		{
-			return new Vector4(this[0, index], this[1, index], this[2, index], this[3, index]);
-		}
-
 		public Vector4 GetRow(int index)
 		{
 			return new Vector4(this[index, 0], this[index, 1], this[index, 2], this[index, 3]);
@@ -203,17 +198,6 @@ namespace UnityEngine
 				}
 				return m;
 			}
-		}
-
-		// Full projective transform: divides by the resulting w.
-		public Vector3 MultiplyPoint(Vector3 point)
-		{
-			float x = m00 * point.x + m01 * point.y + m02 * point.z + m03;
-			float y = m10 * point.x + m11 * point.y + m12 * point.z + m13;
-			float z = m20 * point.x + m21 * point.y + m22 * point.z + m23;
-			float w = m30 * point.x + m31 * point.y + m32 * point.z + m33;
-			w = 1f / w;
-			return new Vector3(x * w, y * w, z * w);
 		}
 
 		// Affine transform: the bottom row is taken as (0, 0, 0, 1).

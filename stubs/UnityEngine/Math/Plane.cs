@@ -32,17 +32,6 @@ namespace UnityEngine
 			set { m_Distance = value; }
 		}
 
-		// Signed: positive on the side the normal points to.
-		public float GetDistanceToPoint(Vector3 point)
-		{
-			return Vector3.Dot(m_Normal, point) + m_Distance;
-		}
-
-		public bool GetSide(Vector3 point)
-		{
-			return Vector3.Dot(m_Normal, point) + m_Distance > 0f;
-		}
-
 		// enter is the distance along the ray to the plane; false (with enter 0) when the ray is parallel,
 		// false with a negative enter when the plane is behind the ray.
 		public bool Raycast(Ray ray, out float enter)

@@ -49,17 +49,6 @@ namespace UnityEngine
 			return floats.TryGetValue(name, out value) ? value : 0f;
 		}
 
-		public void SetInteger(string name, int value)
-		{
-			ints[name] = value;
-		}
-
-		public int GetInteger(string name)
-		{
-			int value;
-			return ints.TryGetValue(name, out value) ? value : 0;
-		}
-
 		public void SetTrigger(string name)
 		{
 			triggers.Add(name);
@@ -71,12 +60,6 @@ namespace UnityEngine
 		public void ResetTrigger(string name)
 		{
 			triggers.Remove(name);
-		}
-
-		/// <summary>Stand-in only: whether the trigger is set (SetTrigger and no ResetTrigger since).</summary>
-		public bool IsTriggerSet(string name)
-		{
-			return triggers.Contains(name);
 		}
 
 		/// <summary>Stand-in only: how many times SetTrigger was called with this name (kept when the Animator is disabled).</summary>
@@ -103,22 +86,10 @@ namespace UnityEngine
 			get { return stateName; }
 		}
 
-		/// <summary>Stand-in only: the layer of the last Play or CrossFade (layer -1 is reported as 0).</summary>
-		public int playedStateLayer
-		{
-			get { return stateLayer; }
-		}
-
 		/// <summary>Stand-in only: the normalized time the last state was started at.</summary>
 		public float playedStateNormalizedTime
 		{
 			get { return stateNormalizedTime; }
-		}
-
-		/// <summary>Stand-in only: the transition duration given with the last CrossFade (0 for Play).</summary>
-		public float playedStateTransitionDuration
-		{
-			get { return stateTransitionDuration; }
 		}
 
 		void EnterState(string name, int layer, float normalizedTime, float transition)

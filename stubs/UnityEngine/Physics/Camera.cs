@@ -170,22 +170,6 @@ namespace UnityEngine
 			return new Vector3(v.x * Screen.width, v.y * Screen.height, v.z);
 		}
 
-		public Vector3 ViewportToWorldPoint(Vector3 position)
-		{
-			Vector3 near, far;
-			Unproject(position, out near, out far);
-			Vector3 forward = transform.forward;
-			Vector3 line = far - near;
-			float along = Vector3.Dot(line, forward);
-			float t = along != 0f ? (position.z - Vector3.Dot(near - transform.position, forward)) / along : 0f;
-			return near + line * t;
-		}
-
-		public Vector3 ScreenToWorldPoint(Vector3 position)
-		{
-			return ViewportToWorldPoint(ScreenToViewport(position));
-		}
-
 		// The ray starts on the near clip plane, as in Unity.
 		public Ray ViewportPointToRay(Vector3 position)
 		{

@@ -23,12 +23,6 @@ namespace UnityEngine
 			set { m_Enabled = value; }
 		}
 
-		public bool isTrigger
-		{
-			get { return m_IsTrigger; }
-			set { m_IsTrigger = value; }
-		}
-
 		public PhysicMaterial sharedMaterial
 		{
 			get { return m_Material; }
@@ -38,7 +32,18 @@ namespace UnityEngine
 		// The Rigidbody on this object or the nearest parent, as for a compound collider.
 		public Rigidbody attachedRigidbody
 		{
-			get { return go == null ? null : go.GetComponentInParent<Rigidbody>(); }
+			get
+			{
+				for (Transform t = go == null ? null : go.transform; t != null; t = t.parent)
+				{
+					Rigidbody body = t.GetComponent<Rigidbody>();
+					if (body != null)
+					{
+						return body;
+					}
+				}
+				return null;
+			}
 		}
 
 		public abstract Bounds bounds { get; }

@@ -16,16 +16,5 @@ namespace UnityEngine
 		// The collider that was hit, and the relative linear velocity of the two bodies.
 		public Collider collider { get { return m_Collider; } }
 		public Vector3 relativeVelocity { get { return m_RelativeVelocity; } }
-		public Rigidbody rigidbody { get { return m_Collider != null ? m_Collider.attachedRigidbody : null; } }
-		public GameObject gameObject { get { return m_Collider != null ? m_Collider.gameObject : null; } }
-
-		public Transform transform
-		{
-			get
-			{
-				Rigidbody body = rigidbody;
-				return body != null ? body.transform : m_Collider != null ? m_Collider.transform : null;
-			}
-		}
 	}
 }

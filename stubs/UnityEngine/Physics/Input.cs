@@ -63,7 +63,6 @@ namespace UnityEngine
 
 		public static bool GetMouseButton(int button) { return GetKey(MouseKey(button)); }
 		public static bool GetMouseButtonDown(int button) { return GetKeyDown(MouseKey(button)); }
-		public static bool GetMouseButtonUp(int button) { return GetKeyUp(MouseKey(button)); }
 
 		public static bool GetKey(KeyCode key)
 		{

@@ -69,18 +69,6 @@ namespace UnityEngine
 			set { m_Drag = Mathf.Max(value, 0f); }
 		}
 
-		public float angularDrag
-		{
-			get { return m_AngularDrag; }
-			set { m_AngularDrag = Mathf.Max(value, 0f); }
-		}
-
-		public float maxAngularVelocity
-		{
-			get { return m_MaxAngularVelocity; }
-			set { m_MaxAngularVelocity = value; }
-		}
-
 		public bool useGravity
 		{
 			get { return m_UseGravity; }

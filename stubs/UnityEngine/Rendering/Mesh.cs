@@ -237,31 +237,6 @@ namespace UnityEngine
 			return true;
 		}
 
-		public int[] GetTriangles(int submesh)
-		{
-			if (submesh < 0 || submesh >= m_SubMeshes.Count)
-			{
-				Debug.LogError("Failed getting triangles. Submesh index is out of bounds.");
-				return new int[0];
-			}
-			return CanRead("triangles") ? Copy(m_SubMeshes[submesh]) : new int[0];
-		}
-
-		public void SetTriangles(int[] triangles, int submesh)
-		{
-			if (submesh < 0 || submesh >= m_SubMeshes.Count)
-			{
-				Debug.LogError("Failed setting triangles. Submesh index is out of bounds.");
-				return;
-			}
-			int[] t = Copy(triangles);
-			if (CheckTriangles(t))
-			{
-				m_SubMeshes[submesh] = t;
-				RecalculateBounds();
-			}
-		}
-
 		// ---- operations ----
 
 		// Removes the vertex data and the triangles; the sub-mesh count stays.

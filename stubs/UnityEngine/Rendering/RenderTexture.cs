@@ -92,11 +92,6 @@ namespace UnityEngine
 			created = false;
 		}
 
-		public bool IsCreated()
-		{
-			return created;
-		}
-
 		internal override void DestroyNow()
 		{
 			created = false;

@@ -93,12 +93,6 @@ namespace UnityEngine
 
 		// ---- shadows, light probes, sorting ----
 
-		public ShadowCastingMode shadowCastingMode
-		{
-			get { return m_CastShadows; }
-			set { m_CastShadows = value; }
-		}
-
 		public bool castShadows
 		{
 			get { return m_CastShadows != ShadowCastingMode.Off; }

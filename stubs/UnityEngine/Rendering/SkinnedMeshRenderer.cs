@@ -24,12 +24,6 @@ namespace UnityEngine
 			set { m_Bones = value == null ? new Transform[0] : (Transform[])value.Clone(); }
 		}
 
-		public Transform rootBone
-		{
-			get { return m_RootBone; }
-			set { m_RootBone = value; }
-		}
-
 		public SkinQuality quality
 		{
 			get { return m_Quality; }

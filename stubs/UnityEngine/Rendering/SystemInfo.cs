@@ -23,10 +23,5 @@ namespace UnityEngine
 		{
 			get { return true; }
 		}
-
-		public static bool supportsRenderTextures
-		{
-			get { return true; }
-		}
 	}
 }

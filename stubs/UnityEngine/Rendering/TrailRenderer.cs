@@ -13,12 +13,6 @@ namespace UnityEngine
 			set { m_Time = value; }
 		}
 
-		public bool emitting
-		{
-			get { return m_Emitting; }
-			set { m_Emitting = value; }
-		}
-
 		public void Clear()
 		{
 		}

@@ -22,11 +22,5 @@ namespace UnityEngine.EventSystems
 		{
 			used = false;
 		}
-
-		public GameObject selectedObject
-		{
-			get { return m_EventSystem.currentSelectedGameObject; }
-			set { m_EventSystem.SetSelectedGameObject(value, this); }
-		}
 	}
 }

@@ -13,18 +13,6 @@ namespace UnityEngine
 		bool m_OverrideSorting;
 		float m_ScaleFactor = 1f;
 
-		public RenderMode renderMode
-		{
-			get { return m_RenderMode; }
-			set { m_RenderMode = value; }
-		}
-
-		public Camera worldCamera
-		{
-			get { return m_Camera; }
-			set { m_Camera = value; }
-		}
-
 		public int sortingOrder
 		{
 			get { return m_SortingOrder; }

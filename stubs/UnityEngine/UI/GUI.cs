@@ -16,7 +16,6 @@ namespace UnityEngine
 	{
 		public TextAnchor alignment = TextAnchor.UpperLeft;
 		public int fontSize;
-		public bool wordWrap;
 		public GUIStyleState normal = new GUIStyleState();
 	}
 

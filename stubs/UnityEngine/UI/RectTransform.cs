@@ -10,18 +10,6 @@ namespace UnityEngine
 		Vector2 m_SizeDelta = new Vector2(100f, 100f);
 		Vector2 m_Pivot = new Vector2(0.5f, 0.5f);
 
-		public Vector2 anchorMin
-		{
-			get { return m_AnchorMin; }
-			set { Vector2 a = anchoredPosition; m_AnchorMin = value; anchoredPosition = a; }
-		}
-
-		public Vector2 anchorMax
-		{
-			get { return m_AnchorMax; }
-			set { Vector2 a = anchoredPosition; m_AnchorMax = value; anchoredPosition = a; }
-		}
-
 		public Vector2 pivot
 		{
 			get { return m_Pivot; }

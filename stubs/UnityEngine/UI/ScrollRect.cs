@@ -40,10 +40,5 @@ namespace UnityEngine.UI
 			get { return m_Velocity; }
 			set { m_Velocity = value; }
 		}
-
-		public void StopMovement()
-		{
-			m_Velocity = Vector2.zero;
-		}
 	}
 }

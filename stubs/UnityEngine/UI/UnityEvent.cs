@@ -15,11 +15,6 @@ namespace UnityEngine.Events
 	{
 		[NonSerialized] internal readonly List<Delegate> calls = new List<Delegate>();
 
-		public void RemoveAllListeners()
-		{
-			calls.Clear();
-		}
-
 		// Calls each listener added before the invoke began; a listener that throws is logged.
 		internal void InvokeAll(Action<Delegate> call)
 		{

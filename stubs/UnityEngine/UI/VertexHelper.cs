@@ -12,16 +12,6 @@ namespace UnityEngine.UI
 		readonly List<Vector2> uvs = new List<Vector2>();
 		readonly List<int> indices = new List<int>();
 
-		public int currentVertCount
-		{
-			get { return positions.Count; }
-		}
-
-		public int currentIndexCount
-		{
-			get { return indices.Count; }
-		}
-
 		public void Clear()
 		{
 			positions.Clear();
