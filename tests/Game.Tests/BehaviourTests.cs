@@ -6,17 +6,8 @@ using Entry = ElvinixSpecialInteraction.BehaviourEntry;
 /// <summary>
 /// Tapped creatures of the word game scene: the behaviour choice and the behaviours it starts.
 /// </summary>
-public class BehaviourTests : SceneTest
+public class BehaviourTests : WordGameTest
 {
-	readonly WordGameScene scene;
-
-	public BehaviourTests()
-	{
-		ElvinixSystem.CleanUp(true);
-		scene = WordGameScene.Build();
-		Engine.Step(1f / 60);
-	}
-
 	// Spawns creatures with their spawners and lets them fly or walk about until they are free.
 	ElvinixControl[] Spawn(params ElvinixTypes[] types)
 	{
@@ -29,16 +20,6 @@ public class BehaviourTests : SceneTest
 		Run(0.5f);
 		Assert.All(spawned, c => Assert.False(c.IsBusy));
 		return spawned;
-	}
-
-	// A press and release on the creature, through Input and the main camera's TouchCamera.
-	void Tap(ElvinixControl c)
-	{
-		Input.SetMousePosition(scene.mainCamera.WorldToScreenPoint(c.transform.position));
-		Input.PressMouseButton(0);
-		Engine.Step(1f / 60);
-		Input.ReleaseMouseButton(0);
-		Engine.Step(1f / 60);
 	}
 
 	// Behaviours go on the letter child, beside the creature's ElvinixSpecialInteraction.

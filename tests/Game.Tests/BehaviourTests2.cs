@@ -6,17 +6,9 @@ using Xunit;
 /// The second half of the creature behaviours, each started as the game starts it: a tap reaching
 /// ElvinixSpecialInteraction (or Interact, the tap's end), another behaviour, or a background slot.
 /// </summary>
-public class BehaviourTests2 : SceneTest
+public class BehaviourTests2 : WordGameTest
 {
 	const int GroundLayer = 9;
-	readonly WordGameScene scene;
-
-	public BehaviourTests2()
-	{
-		ElvinixSystem.CleanUp(true);
-		scene = WordGameScene.Build();
-		Engine.Step(1f / 60);
-	}
 
 	// Spawns the creatures with their spawners and runs until they are grown and move freely.
 	ElvinixControl[] Spawn(params ElvinixTypes[] types)
@@ -43,16 +35,6 @@ public class BehaviourTests2 : SceneTest
 			elvinixInteractionLetters = partners, canDoAlone = partners == "", chance = 1, availableBehaviours = new ElvinixBehaviour[] { b }
 		} };
 		return b;
-	}
-
-	// A press and release on the creature.
-	void Tap(ElvinixControl c)
-	{
-		Input.SetMousePosition(scene.mainCamera.WorldToScreenPoint(c.transform.position));
-		Input.PressMouseButton(0);
-		Engine.Step(1f / 60);
-		Input.ReleaseMouseButton(0);
-		Engine.Step(1f / 60);
 	}
 
 	// The end of a tap (covered by the Tap tests), on a creature brought to rest first.

@@ -39,3 +39,28 @@ public abstract class SceneTest : IDisposable
 		return Debug.Messages.Any(m => m.Key == type && m.Value.Contains(part));
 	}
 }
+
+/// <summary>
+/// Base of the behaviour tests: the example's word game scene, after its first frame.
+/// </summary>
+public abstract class WordGameTest : SceneTest
+{
+	protected readonly WordGameScene scene;
+
+	protected WordGameTest()
+	{
+		ElvinixSystem.CleanUp(true);
+		scene = WordGameScene.Build();
+		Engine.Step(1f / 60);
+	}
+
+	// A press and release on the creature, through Input and the main camera's TouchCamera.
+	protected void Tap(ElvinixControl c)
+	{
+		Input.SetMousePosition(scene.mainCamera.WorldToScreenPoint(c.transform.position));
+		Input.PressMouseButton(0);
+		Engine.Step(1f / 60);
+		Input.ReleaseMouseButton(0);
+		Engine.Step(1f / 60);
+	}
+}
