@@ -102,5 +102,11 @@ public class ElvinixSitBehaviour : ElvinixBehaviour
             // the second, e.g. 0.75 gives 0.5.
             normTimer = 1.0f - (normTimer - 0.5f) * 2.0f;
         }
+
+        // Eases onto the partner, bobbing between the two offsets, and faces the camera.
+        Vector3 destPosition = other.transform.position + Vector3.Lerp(sitMinOffset, sitMaxOffset, normTimer);
+        rigidbody.velocity = Vector3.zero;
+        rigidbody.MovePosition(Vector3.SmoothDamp(rigidbody.position, destPosition, ref smoothVel, SmoothTime));
+        rigidbody.MoveRotation(Quaternion.LookRotation(mainCamTransform.position - me.transform.position));
     }
 }

@@ -292,51 +292,74 @@ public class BehaviourTests2 : WordGameTest
 	}
 
 	[Fact]
-	public void RandomFleeRunsIntoTheFleeAreaWithTheOtherCreatureChasingIt()
+	public void RandomFleeKeepsTurningBetweenTheFleeAreasWithTheOtherCreatureChasingIt()
 	{
+		// The flee picks its targets at random: a fixed seed makes the run repeatable.
+		Random.InitState(7);
 		ElvinixControl[] cs = Spawn(ElvinixTypes.C, ElvinixTypes.E);
 		ElvinixControl c = cs[0], e = cs[1];
-		GameObject area = new GameObject("Flee Area", typeof(ElvinixMovementSphere));
-		area.tag = "FleeArea";
-		area.transform.position = c.transform.position + new Vector3(-4, 0, -2);
-		area.GetComponent<ElvinixMovementSphere>().radius = 0.5f;
+		GameObject[] areas = new[] { new Vector3(-4, 0, -2), new Vector3(4, 0, -2) }.Select(offset =>
+		{
+			GameObject area = new GameObject("Flee Area", typeof(ElvinixMovementSphere));
+			area.tag = "FleeArea";
+			area.transform.position = c.transform.position + offset;
+			area.GetComponent<ElvinixMovementSphere>().radius = 0.5f;
+			return area;
+		}).ToArray();
 		ElvinixRandomFleeBehaviour flee = Add<ElvinixRandomFleeBehaviour>(c, "E");
 		flee.othersHunt = true;
-		flee.activeTime = 3;
-		Vector3 c0 = c.transform.position, e0 = e.transform.position;
+		flee.activeTime = 6;
+		Vector3 e0 = e.transform.position;
 		Poke(c);
 		ElvinixHuntBehaviour hunt = e.ChildTransform.GetComponent<ElvinixHuntBehaviour>();
 		Assert.True(hunt.enabled);
-		float nearest = float.MaxValue;
-		for (int i = 0; i < 90; i++)
+		float nearest = float.MaxValue, farthest = 0, gap = 0, chased = 0;
+		for (int i = 0; i < 340; i++)
 		{
 			Engine.Step(1f / 60);
-			nearest = Mathf.Min(nearest, Vector3.Distance(c.transform.position, area.transform.position));
+			float distance = areas.Min(a => Vector3.Distance(c.transform.position, a.transform.position));
+			nearest = Mathf.Min(nearest, distance);
+			farthest = Mathf.Max(farthest, distance);
+			gap = Mathf.Max(gap, Vector3.Distance(e.transform.position, c.transform.position));
+			chased = Mathf.Max(chased, Vector3.Distance(e.transform.position, e0));
 		}
+		// It reaches the areas and never strays beyond where it started; the hunter follows it close behind.
 		Assert.True(nearest < 1);
-		// The hunter follows the way the fleeing creature went.
-		Assert.True(Vector3.Dot(e.transform.position - e0, c.transform.position - c0) > 4);
-		Run(1.6f);
+		Assert.True(farthest < 5);
+		Assert.True(gap < 4 && chased > 5);
+		Run(0.5f);
 		Assert.False(flee.enabled);
 		Assert.False(hunt.enabled);
 	}
 
 	[Fact]
-	public void SitTakesItsPartnerFromTheTapsNemiesAndIgnoresItsKnocksWhileSitting()
+	public void SitTakesItsPartnerFromTheTapsNemiesBobsOnItFacingTheCameraAndIgnoresItsKnocks()
 	{
 		ElvinixControl[] cs = Spawn(ElvinixTypes.C, ElvinixTypes.E);
 		ElvinixControl c = cs[0], e = cs[1];
 		e.tag = "ElvinixBounce";
 		ElvinixSitBehaviour sit = Add<ElvinixSitBehaviour>(c, "E");
-		sit.activeTime = 1;
+		sit.activeTime = 3;
 		sit.animBoolParam = "sit";
 		Tap(c);
-		// Its UpdateBehaviour moves nothing (SLIPS B), so the sitter stays where it is.
 		Assert.Equal(ElvinixStates.Behaviour, c.ElvinixState);
 		Assert.True(sit.enabled);
 		Assert.True(c.ChildTransform.GetComponent<Animator>().GetBool("sit"));
 		c.FakeCollision(e, new Vector3(0, 10, 0));
 		Assert.Equal(ElvinixStates.Behaviour, c.ElvinixState);
+		Run(1.5f);
+		float low = float.MaxValue, high = float.MinValue, side = 0;
+		for (int i = 0; i < 60; i++)
+		{
+			Engine.Step(1f / 60);
+			Vector3 seat = c.transform.position - e.transform.position;
+			low = Mathf.Min(low, seat.y);
+			high = Mathf.Max(high, seat.y);
+			side = Mathf.Max(side, Flat(seat).magnitude);
+		}
+		// On its partner, bobbing between the two offsets behind the smoothing.
+		Assert.True(side < 1 && low > 0.8f && high - low > 0.3f);
+		Assert.True(FacesCamera(c));
 		Run(1.2f);
 		Assert.False(c.ChildTransform.GetComponent<Animator>().GetBool("sit"));
 		for (int i = 0; i < 300 && c.ElvinixState != ElvinixStates.Flying; i++)
