@@ -115,7 +115,8 @@ public class WordGameScene
 
 	static string DatabaseJson(GameObject basePrefab)
 	{
-		GameObject spawnerVisual = Engine.MakePrefab(new GameObject("Spawner Visual", typeof(ScaleFadeInOut)));
+		GameObject spawnerVisual = Engine.MakePrefab(new GameObject("Spawner Visual"));
+		spawnerVisual.AddComponent<ScaleFadeInOut>();
 		StringBuilder entries = new StringBuilder();
 		for (int i = 0; i < 26; i++)
 		{

@@ -127,6 +127,9 @@ public class WordGameTests : SceneTest
 		Assert.Equal(new[] { "S", "H", "E", "E", "P" }, ((AudioClip[])prompt[1]).Select(s => s.name));
 		Assert.Equal(new[] { ElvinixTypes.E, ElvinixTypes.H, ElvinixTypes.P, ElvinixTypes.S },
 			scene.spawners.Values.Where(s => s.enabled).Select(s => s.elvinixType).OrderBy(t => t));
+		// Their visuals fade in to full size.
+		Run(1.6f);
+		Assert.Equal(Vector3.one, scene.spawners[ElvinixTypes.S].GetComponentInChildren<FadeInOut>().transform.localScale);
 	}
 
 	[Fact]
@@ -162,6 +165,7 @@ public class WordGameTests : SceneTest
 		trigger.transform.SetParent(spawnerE.transform, false);
 		trigger.GetComponent<TriggerPlayAudio>().audioClip = WordGameScene.Clip("chime", 1);
 		Prompt("sheep");
+		Run(1.6f);
 
 		TapSpawner(ElvinixTypes.E);
 		ElvinixControl e = Creatures(ElvinixTypes.E).Single();
@@ -175,6 +179,10 @@ public class WordGameTests : SceneTest
 		Assert.Equal(2, Creatures(ElvinixTypes.E).Length);
 		Assert.False(spawnerE.enabled);
 		Assert.False(spawnerE.GetComponent<Collider>().enabled);
+		// A used-up spawner's visual shrinks away.
+		FadeInOut visualE = spawnerE.GetComponentInChildren<FadeInOut>(true);
+		Run(0.75f);
+		Assert.InRange(visualE.transform.localScale.x, 0.01f, 0.99f);
 
 		TapSpawner(ElvinixTypes.S);
 		TapSpawner(ElvinixTypes.H);
@@ -183,7 +191,7 @@ public class WordGameTests : SceneTest
 		Assert.True(Creatures(ElvinixTypes.P).Single().GetComponent<GroundMover>().enabled);
 		Assert.Equal(1, Gui.Count("AllNemiesSpawned"));
 		Run(2);
-		Assert.False(spawnerE.GetComponentInChildren<FadeInOut>(true).gameObject.activeSelf);
+		Assert.False(visualE.gameObject.activeSelf);
 	}
 
 	// Taps the lower part of a spawner, below the creatures that fly above it.
