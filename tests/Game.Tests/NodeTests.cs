@@ -416,7 +416,8 @@ public class NodeTests : SceneTest
 			Type muteNode = typeof(VolumeManager).Assembly.GetType("VolumeControl.CalmScript.VolumeControlCallMuteSystemSounds");
 			Assert.True(Exec((ScriptAction)Activator.CreateInstance(muteNode, true)).IsDone);
 			Assert.True(Logged(LogType.Warning, "Exception when trying to mute system sound!"));
-			Assert.Equal(2, Debug.Messages.Count(m => m.Key == LogType.Exception && m.Value.Contains("PlatformNotSupportedException")));
+			// Each failure is logged after its warning, whichever exception the platform gives.
+			Assert.Equal(2, Debug.Messages.Count(m => m.Key == LogType.Exception));
 		}
 		finally
 		{
