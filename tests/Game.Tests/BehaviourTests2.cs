@@ -4,7 +4,7 @@ using Xunit;
 
 /// <summary>
 /// The second half of the creature behaviours, each started as the game starts it: a tap reaching
-/// ElvinixSpecialInteraction (or Interact, the tap's end), another behaviour, or a background slot.
+/// ElvinixSpecialInteraction (or Interact, the tap's end), another behaviour, or an NFC scan's poke.
 /// </summary>
 public class BehaviourTests2 : WordGameTest
 {
@@ -396,28 +396,47 @@ public class BehaviourTests2 : WordGameTest
 	}
 
 	[Fact]
-	public void SpeedInTheBackgroundSlotAddsSpeedATrailAndTrailObjectsWhileTheDanceLasts()
+	public void SpeedFromAnNfcPokeSpeedsTheFreeCreatureUpWithATrailAndTrailObjectsWhileItLasts()
 	{
 		scene.basePrefab.AddComponent<TrailRenderer>();
 		scene.basePrefab.AddComponent<ElvinixTrail>();
+		// The creature heads for random points: a fixed seed makes the run repeatable.
+		Random.InitState(3);
 		ElvinixControl c = Spawn(ElvinixTypes.C)[0];
-		ElvinixSpeedBehaviour speed = c.ChildTransform.gameObject.AddComponent<ElvinixSpeedBehaviour>();
+		ElvinixSpeedBehaviour speed = Add<ElvinixSpeedBehaviour>(c);
 		speed.speedMod = 1;
+		speed.activeTime = 3;
 		speed.activateElvinixTrail = true;
 		speed.trailObjectPrefab = Prefab("Spark");
 		speed.trailObjectSpawnDelay = 0.4f;
-		// The default reaction of the letter: a 2 s dance (3 s in all).
-		c.ChildTransform.GetComponent<ElvinixDanceBehaviour>().backgroundBehaviour = speed;
-		Poke(c);
-		Run(1.1f);
-		Assert.Equal(2f, c.SpeedMod);
+		float before = TopSpeed(c, 1);
+		// A scan of a letter whose creature is about pokes it; the passive boost leaves it moving.
+		GuiPart.Send("NFCScan", 'C');
+		Assert.Equal(ElvinixStates.Flying, c.ElvinixState);
 		Assert.True(c.GetComponent<ElvinixTrail>().IsActive);
-		Assert.Equal(2, Count("Spark(Clone)"));
-		Run(2);
+		Run(0.6f);
+		float during = TopSpeed(c, 2);
+		// Up to speed times SpeedMod: 2 before and after, 4 while it lasts.
+		Assert.True(before < 2.01f && during > 2.3f);
+		Assert.Equal(6, Count("Spark(Clone)"));
+		Run(0.6f);
 		Assert.False(speed.enabled);
-		Assert.Equal(1f, c.SpeedMod);
 		Assert.False(c.GetComponent<ElvinixTrail>().IsActive);
+		Run(0.6f);
+		Assert.True(TopSpeed(c, 1) < 2.01f);
 		Assert.Equal(7, Count("Spark(Clone)"));
+	}
+
+	// The creature's top speed over the given time.
+	static float TopSpeed(ElvinixControl c, float seconds)
+	{
+		float top = 0;
+		for (int i = 0; i < Mathf.RoundToInt(seconds * 60); i++)
+		{
+			Engine.Step(1f / 60);
+			top = Mathf.Max(top, c.GetComponent<Rigidbody>().velocity.magnitude);
+		}
+		return top;
 	}
 
 	[Fact]

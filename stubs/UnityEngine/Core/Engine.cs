@@ -17,26 +17,11 @@ namespace UnityEngine
 		internal MonoBehaviour owner;
 		internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
 		internal object waitingOn;
-		internal float resumeAt;
 		internal int yieldFrame;
 		internal bool done;
 	}
 
-	public sealed class WaitForSeconds : YieldInstruction
-	{
-		internal float seconds;
-
-		public WaitForSeconds(float seconds)
-		{
-			this.seconds = seconds;
-		}
-	}
-
 	public sealed class WaitForEndOfFrame : YieldInstruction
-	{
-	}
-
-	public sealed class WaitForFixedUpdate : YieldInstruction
 	{
 	}
 
@@ -75,12 +60,11 @@ namespace UnityEngine
 				Time.deltaTime = Time.fixedDeltaTime;
 				SendToAll("FixedUpdate");
 				Physics.Simulate(Time.fixedDeltaTime);
-				ResumeCoroutines(c => c.waitingOn is WaitForFixedUpdate);
 				Time.deltaTime = frameDelta;
 			}
 			SendToAll("Update");
 			RunInvocations();
-			ResumeCoroutines(c => !(c.waitingOn is WaitForEndOfFrame) && !(c.waitingOn is WaitForFixedUpdate));
+			ResumeCoroutines(c => !(c.waitingOn is WaitForEndOfFrame));
 			SendToAll("LateUpdate");
 			SendToAll("OnGUI");
 			ResumeCoroutines(c => c.waitingOn is WaitForEndOfFrame);
@@ -144,11 +128,6 @@ namespace UnityEngine
 		public static void SendApplicationFocus(bool focused)
 		{
 			SendToActive("OnApplicationFocus", focused);
-		}
-
-		public static void SendApplicationQuit()
-		{
-			SendToActive("OnApplicationQuit", null);
 		}
 
 		static void SendToActive(string message, object argument)
@@ -219,10 +198,6 @@ namespace UnityEngine
 			{
 				return false;
 			}
-			if (wait is WaitForSeconds)
-			{
-				return Time.time >= c.resumeAt;
-			}
 			if (wait is Coroutine)
 			{
 				return ((Coroutine)wait).done;
@@ -279,10 +254,6 @@ namespace UnityEngine
 				}
 				c.waitingOn = current;
 				c.yieldFrame = Time.frameCount;
-				if (current is WaitForSeconds)
-				{
-					c.resumeAt = Time.time + ((WaitForSeconds)current).seconds;
-				}
 				return;
 			}
 			c.done = true;

@@ -258,24 +258,6 @@ namespace UnityEngine
 			}
 		}
 
-		public void BroadcastMessage(string methodName)
-		{
-			BroadcastMessage(methodName, null, SendMessageOptions.RequireReceiver);
-		}
-
-		public void BroadcastMessage(string methodName, object parameter)
-		{
-			BroadcastMessage(methodName, parameter, SendMessageOptions.RequireReceiver);
-		}
-
-		public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options)
-		{
-			foreach (GameObject go in SelfAndDescendants(false).ToArray())
-			{
-				go.SendMessage(methodName, parameter, SendMessageOptions.DontRequireReceiver);
-			}
-		}
-
 		// ---- finders ----
 
 		public static GameObject Find(string name)

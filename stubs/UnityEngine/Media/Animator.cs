@@ -1,6 +1,6 @@
 // Stand-in for UnityEngine.Animator (Unity engine replacement, audio, animation and particles): keeps its
 // parameters by name and the last state asked for; nothing animates. Without a controller to consume them,
-// triggers stay set until ResetTrigger. As in Unity, disabling the Animator resets parameters and state.
+// triggers stay set until it is disabled. As in Unity, disabling the Animator resets parameters and state.
 using System;
 using System.Collections.Generic;
 
@@ -43,23 +43,12 @@ namespace UnityEngine
 			floats[name] = value;
 		}
 
-		public float GetFloat(string name)
-		{
-			float value;
-			return floats.TryGetValue(name, out value) ? value : 0f;
-		}
-
 		public void SetTrigger(string name)
 		{
 			triggers.Add(name);
 			int count;
 			triggerCounts.TryGetValue(name, out count);
 			triggerCounts[name] = count + 1;
-		}
-
-		public void ResetTrigger(string name)
-		{
-			triggers.Remove(name);
 		}
 
 		/// <summary>Stand-in only: how many times SetTrigger was called with this name (kept when the Animator is disabled).</summary>

@@ -17,7 +17,7 @@ namespace UnityEngine
 		static readonly Dictionary<KeyCode, KeyState> keys = new Dictionary<KeyCode, KeyState>();
 		static Vector3 mouse;
 
-		// Unity's key names for GetKey(string).
+		// Unity's key names for GetKeyDown(string).
 		static readonly Dictionary<string, KeyCode> names = new Dictionary<string, KeyCode>
 		{
 			{ "backspace", KeyCode.Backspace }, { "tab", KeyCode.Tab }, { "clear", KeyCode.Clear }, { "return", KeyCode.Return },
@@ -73,7 +73,7 @@ namespace UnityEngine
 			}
 			int frame = Time.frameCount;
 			// Held once the press took effect and until the release does; a press and release between the same
-			// two frames is seen only as Down and Up.
+			// two frames is seen only as Down.
 			return frame >= s.downFrame && (s.pressed || frame < s.upFrame);
 		}
 
@@ -83,15 +83,7 @@ namespace UnityEngine
 			return keys.TryGetValue(key, out s) && s.downFrame == Time.frameCount;
 		}
 
-		public static bool GetKeyUp(KeyCode key)
-		{
-			KeyState s;
-			return keys.TryGetValue(key, out s) && s.upFrame == Time.frameCount;
-		}
-
-		public static bool GetKey(string name) { return GetKey(KeyByName(name)); }
 		public static bool GetKeyDown(string name) { return GetKeyDown(KeyByName(name)); }
-		public static bool GetKeyUp(string name) { return GetKeyUp(KeyByName(name)); }
 
 		/// <summary>Stand-in only: moves the mouse to a screen point in pixels (origin bottom-left).</summary>
 		public static void SetMousePosition(Vector3 position)

@@ -1,6 +1,6 @@
 // Stand-in for UnityEngine.AndroidJavaObject and AndroidJavaClass (Unity engine replacement, services):
-// there is no Android here, so no Java object is reached: construction succeeds, calls do nothing and every
-// value asked for is default(T), which is how the callers see an absent plug-in.
+// there is no Android here, so no Java object is reached: construction succeeds and every value asked for is
+// default(T), which is how the callers see an absent plug-in.
 using System;
 
 namespace UnityEngine
@@ -11,30 +11,7 @@ namespace UnityEngine
 		{
 		}
 
-		public void Call(string methodName, params object[] args)
-		{
-		}
-
-		public T Call<T>(string methodName, params object[] args)
-		{
-			return default(T);
-		}
-
-		public void CallStatic(string methodName, params object[] args)
-		{
-		}
-
 		public T CallStatic<T>(string methodName, params object[] args)
-		{
-			return default(T);
-		}
-
-		public T Get<T>(string fieldName)
-		{
-			return default(T);
-		}
-
-		public T GetStatic<T>(string fieldName)
 		{
 			return default(T);
 		}

@@ -57,35 +57,5 @@ namespace UnityEngine.EventSystems
 			}
 			return handlers.Count > 0;
 		}
-
-		// Sends to the first object from root upwards that has a handler, and returns it.
-		public static GameObject ExecuteHierarchy<T>(GameObject root, BaseEventData eventData, EventFunction<T> callbackFunction) where T : IEventSystemHandler
-		{
-			for (Transform t = root == null ? null : root.transform; t != null; t = t.parent)
-			{
-				if (Execute(t.gameObject, eventData, callbackFunction))
-				{
-					return t.gameObject;
-				}
-			}
-			return null;
-		}
-
-		public static bool CanHandleEvent<T>(GameObject go) where T : IEventSystemHandler
-		{
-			return Handlers<T>(go).Count > 0;
-		}
-
-		public static GameObject GetEventHandler<T>(GameObject root) where T : IEventSystemHandler
-		{
-			for (Transform t = root == null ? null : root.transform; t != null; t = t.parent)
-			{
-				if (CanHandleEvent<T>(t.gameObject))
-				{
-					return t.gameObject;
-				}
-			}
-			return null;
-		}
 	}
 }

@@ -32,38 +32,22 @@ namespace UnityEngine
 		/// <summary>Stand-in only: the text of the last GUI.Label call (null before any).</summary>
 		public static string LastLabelText { get; private set; }
 
-		/// <summary>Stand-in only: where the last label was placed.</summary>
-		public static Rect LastLabelPosition { get; private set; }
-
 		/// <summary>Stand-in only: the style the last label was given (null for the default one).</summary>
 		public static GUIStyle LastLabelStyle { get; private set; }
-
-		/// <summary>Stand-in only: Time.frameCount when the last label was drawn.</summary>
-		public static int LastLabelFrame { get; private set; }
 
 		/// <summary>Stand-in only: the texture of the last GUI.DrawTexture call.</summary>
 		public static Texture LastTexture { get; private set; }
 
-		/// <summary>Stand-in only: where the last texture was drawn.</summary>
-		public static Rect LastTexturePosition { get; private set; }
-
 		/// <summary>Stand-in only: GUI.color when the last texture was drawn.</summary>
 		public static Color LastTextureColor { get; private set; }
-
-		/// <summary>Stand-in only: Time.frameCount when the last texture was drawn.</summary>
-		public static int LastTextureFrame { get; private set; }
 
 		static void Clear()
 		{
 			color = Color.white;
 			LastLabelText = null;
-			LastLabelPosition = default(Rect);
 			LastLabelStyle = null;
-			LastLabelFrame = 0;
 			LastTexture = null;
-			LastTexturePosition = default(Rect);
 			LastTextureColor = default(Color);
-			LastTextureFrame = 0;
 		}
 
 		public static void Label(Rect position, string text)
@@ -74,9 +58,7 @@ namespace UnityEngine
 		public static void Label(Rect position, string text, GUIStyle style)
 		{
 			LastLabelText = text;
-			LastLabelPosition = position;
 			LastLabelStyle = style;
-			LastLabelFrame = Time.frameCount;
 		}
 
 		public static void DrawTexture(Rect position, Texture image)
@@ -102,9 +84,7 @@ namespace UnityEngine
 				return;
 			}
 			LastTexture = image;
-			LastTexturePosition = position;
 			LastTextureColor = color;
-			LastTextureFrame = Time.frameCount;
 		}
 	}
 }
