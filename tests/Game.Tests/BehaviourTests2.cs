@@ -335,6 +335,8 @@ public class BehaviourTests2 : WordGameTest
 	[Fact]
 	public void SitTakesItsPartnerFromTheTapsNemiesBobsOnItFacingTheCameraAndIgnoresItsKnocks()
 	{
+		// The partner heads for random points: a fixed seed makes the run repeatable.
+		Random.InitState(5);
 		ElvinixControl[] cs = Spawn(ElvinixTypes.C, ElvinixTypes.E);
 		ElvinixControl c = cs[0], e = cs[1];
 		e.tag = "ElvinixBounce";
