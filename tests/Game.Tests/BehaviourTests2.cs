@@ -415,6 +415,7 @@ public class BehaviourTests2 : WordGameTest
 		// A scan of a letter whose creature is about pokes it; the passive boost leaves it moving.
 		GuiPart.Send("NFCScan", 'C');
 		Assert.Equal(ElvinixStates.Flying, c.ElvinixState);
+		Assert.Equal(2f, c.SpeedMod);
 		Assert.True(c.GetComponent<ElvinixTrail>().IsActive);
 		Run(0.6f);
 		float during = TopSpeed(c, 2);
@@ -423,6 +424,7 @@ public class BehaviourTests2 : WordGameTest
 		Assert.Equal(6, Count("Spark(Clone)"));
 		Run(0.6f);
 		Assert.False(speed.enabled);
+		Assert.Equal(1f, c.SpeedMod);
 		Assert.False(c.GetComponent<ElvinixTrail>().IsActive);
 		Run(0.6f);
 		Assert.True(TopSpeed(c, 1) < 2.01f);
