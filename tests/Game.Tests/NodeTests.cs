@@ -418,6 +418,8 @@ public class NodeTests : SceneTest
 			Assert.True(Logged(LogType.Warning, "Exception when trying to mute system sound!"));
 			// Each failure is logged after its warning, whichever exception the platform gives.
 			Assert.Equal(2, Debug.Messages.Count(m => m.Key == LogType.Exception));
+			Application.Quit();
+			Assert.Equal(2, Debug.Messages.Count(m => m.Value == "Exception when trying to unmute system sound!"));
 		}
 		finally
 		{

@@ -69,9 +69,11 @@ namespace UnityEngine
 			return OperatingSystem.IsMacOS() ? RuntimePlatform.OSXPlayer : RuntimePlatform.LinuxPlayer;
 		}
 
+		/// <summary>Sends OnApplicationQuit to every active script, as Unity does on quitting; the stand-in runs on.</summary>
 		public static void Quit()
 		{
 			quitRequested = true;
+			Engine.SendToActive("OnApplicationQuit", null);
 		}
 
 		// As in Unity, a load asked for during a frame happens at the end of that frame.

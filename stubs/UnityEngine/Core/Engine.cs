@@ -130,7 +130,7 @@ namespace UnityEngine
 			SendToActive("OnApplicationFocus", focused);
 		}
 
-		static void SendToActive(string message, object argument)
+		internal static void SendToActive(string message, object argument)
 		{
 			foreach (MonoBehaviour b in Object.live.OfType<MonoBehaviour>().ToArray())
 			{
