@@ -96,7 +96,7 @@ public class ElvinixRandomFleeBehaviour : ElvinixBehaviour
             else
             {
                 // Speeds up toward the target, capped at FleeMaxSpeed.
-                if (currentVelocity.sqrMagnitude <= FleeMaxSpeed * FleeMaxSpeed)
+                if (currentVelocity.sqrMagnitude <= FleeMaxSpeed * FleeMaxSpeed + 0.001f)
                 {
                     currentVelocity += diffToTarget.normalized * FleeAcceleration * Time.deltaTime;
                     currentVelocity = Vector3.ClampMagnitude(currentVelocity, FleeMaxSpeed);
