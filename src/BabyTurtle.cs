@@ -33,9 +33,9 @@ public class BabyTurtle : MonoBehaviour
 			currentVelocity = Mathf.Clamp(currentVelocity, 0, movementSpeed);
         }
 
-		// This vector runs from the target to the turtle.
-		Vector3 dir = transform.position - movementTarget;
-		transform.Translate(dir.normalized * currentVelocity * Time.deltaTime);
+		// This vector runs from the turtle to the target, in world space.
+		Vector3 dir = movementTarget - transform.position;
+		transform.Translate(dir.normalized * currentVelocity * Time.deltaTime, Space.World);
 
 		// The ray starts one unit up and reaches one unit below, so the turtle snaps to ground
 		// within that band.

@@ -317,7 +317,9 @@ public class WordGameTests : SceneTest
 		Assert.NotNull(GameObject.Find("Pop(Clone)"));
 
 		GameObject turtlePrefab = Engine.MakePrefab(new GameObject("Baby Turtle"));
-		turtlePrefab.AddComponent<BabyTurtle>().groundLayer = 1;
+		BabyTurtle hatchling = turtlePrefab.AddComponent<BabyTurtle>();
+		hatchling.groundLayer = 1;
+		hatchling.movementRange = 5;
 		// The egg is off the ground layer, so the hatchling snaps to the ground and not onto the egg.
 		GameObject eggGO = new GameObject("Egg", typeof(SphereCollider));
 		eggGO.layer = 9;
@@ -328,15 +330,26 @@ public class WordGameTests : SceneTest
 		egg.eggTransform.SetParent(eggGO.transform, false);
 		Run(0.5f);
 		Assert.True(eggGO.transform.position.y < 0.9f);
+		// The hatchling's target is random: a fixed seed makes the run repeatable.
+		Random.InitState(1);
 		Tap(eggGO.transform.position);
 		BabyTurtle turtle = Object.FindObjectOfType<BabyTurtle>();
 		Assert.NotNull(turtle);
+		Vector3 hatched = turtle.transform.position;
+		hatched.y = 0;
 		Run(1.5f);
 		Assert.True(egg == null);
 		Vector3 start = turtle.transform.position;
 		Run(2);
 		Assert.NotEqual(start, turtle.transform.position);
 		Assert.Equal(0, turtle.transform.position.y, 3);
+		// It walks straight to its target, a point within movementRange of where it hatched, and stays there.
+		Run(8);
+		Vector3 end = turtle.transform.position;
+		Run(1);
+		Assert.True(Vector3.Distance(end, turtle.transform.position) < 0.05f);
+		Assert.True(Vector3.Distance(hatched, end) < 5);
+		Assert.True(Vector3.Dot((start - hatched).normalized, (end - hatched).normalized) > 0.99f);
 	}
 
 	// ---- rules and error paths ----
