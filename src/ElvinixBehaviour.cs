@@ -72,8 +72,14 @@ public abstract class ElvinixBehaviour : MonoBehaviour
     public virtual void             Initialize(ElvinixControl me, ElvinixControl other, float activeTime)
     {
         // Set before the behaviour is registered with the creature, so the countdown is ready as
-        // soon as it starts running.
+        // soon as it starts running and an Abort on registering finds its creature.
         activeTimer         = activeTime;
+
+        this.me             = me;
+        this.other          = other;
+        _meTransform        = me.transform;
+        _meChildTransform   = me.ChildTransform;
+        _meRigidbody        = me.GetComponent<Rigidbody>();
 
         if (PassiveBehaviour)
         {
@@ -84,12 +90,12 @@ public abstract class ElvinixBehaviour : MonoBehaviour
             me.SetBehaviour(this);
         }
 
-
-        this.me             = me;
-        this.other          = other;
-        _meTransform        = me.transform;
-        _meChildTransform   = me.ChildTransform;
-        _meRigidbody        = me.GetComponent<Rigidbody>();
+        // A busy creature turns the behaviour down and aborts it, which clears me; it then does
+        // not start.
+        if (this.me == null)
+        {
+            return;
+        }
 
         if (!PassiveBehaviour && UsePhysics)
         {

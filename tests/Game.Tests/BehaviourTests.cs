@@ -280,6 +280,12 @@ public class BehaviourTests : WordGameTest
 		Assert.Equal(ElvinixStates.Tossed, k.ElvinixState);
 		Assert.Equal(relative * 5, k.GetComponent<Rigidbody>().velocity);
 		Assert.Same(knock, Current(c));
+		// A knock started on the tossed creature is turned down: it does not run, and the creature keeps falling.
+		ElvinixKnockBehaviour turnedDown = Add<ElvinixKnockBehaviour>(k);
+		turnedDown.Initialize(k, new[] { c });
+		Assert.False(turnedDown.enabled);
+		Assert.True(k.UseGravity);
+		Assert.Equal(ElvinixStates.Tossed, k.ElvinixState);
 
 		Tap(x);
 		ElvinixKnockBehaviour other = e.ChildTransform.GetComponent<ElvinixKnockBehaviour>();
