@@ -74,6 +74,7 @@ public abstract class ElvinixBehaviour : MonoBehaviour
         // Set before the behaviour is registered with the creature, so the countdown is ready as
         // soon as it starts running and an Abort on registering finds its creature.
         activeTimer         = activeTime;
+        earlyCancel         = false;
 
         this.me             = me;
         this.other          = other;

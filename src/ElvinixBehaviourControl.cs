@@ -113,9 +113,12 @@ public class ElvinixBehaviourControl : ElvinixStateBehaviour
         if (currentBehaviour != null)
         {
             Debug.LogWarning("Elvinix already has a behaviour active, replacing with new one! [existing: " + currentBehaviour.GetType().Name + "  new: " + behaviour.GetType().Name + "]", this);
+            // The replaced behaviour is let go first, so its Abort does not reset the new one.
+            ElvinixBehaviour replaced = currentBehaviour;
+            currentBehaviour = null;
+            replaced.Abort();
         }
 
-        // A replaced behaviour is dropped without Abort being called.
         currentBehaviour = behaviour;
         if (resetor != null)
         {

@@ -122,10 +122,15 @@ public class ElvinixHuntBehaviour : ElvinixBehaviour {
                 alreadyCaught = true;
 
                 if (behavioursWhenCloseing != null) {
+                    ElvinixControl hunter = me, prey = other;
                     for (int i = 0; i < behavioursWhenCloseing.Length; i++) {
                         // Catch behaviours are started with the prey as their only partner; as
-                        // documented above, this behaviour does not abort them.
-                        behavioursWhenCloseing[i].Initialize(me, new ElvinixControl[] { other });
+                        // documented above, this behaviour does not abort them. An active one
+                        // replaces this behaviour, which is aborted then.
+                        behavioursWhenCloseing[i].Initialize(hunter, new ElvinixControl[] { prey });
+                    }
+                    if (me == null) {
+                        return;
                     }
                 }
             }

@@ -197,6 +197,10 @@ public class BehaviourTests : WordGameTest
 		bite.spawnBoneName = "elvinix";
 		bite.meDefineOnBite = "full";
 		bite.otherDefineOnBite = "bitten";
+		// The catch starts a dance instead of the bite.
+		ElvinixDanceBehaviour dance = Add<ElvinixDanceBehaviour>(c);
+		dance.danceTime = 1;
+		bite.behavioursWhenCloseing = new ElvinixBehaviour[] { dance };
 		Choice(c, Entry(bite, "L", alone: false));
 		// The partner's only flee area is where it is, so it cannot outrun the hunter.
 		GameObject fleeArea = new GameObject("Flee Area", typeof(ElvinixMovementSphere));
@@ -218,6 +222,10 @@ public class BehaviourTests : WordGameTest
 		Assert.True(flee.Stop);
 		Engine.Step(1f / 60);
 		Assert.False(bite.enabled);
+		// The dance has replaced the bite, whose end leaves it running.
+		Assert.Same(dance, Current(c));
+		Assert.Equal(ElvinixStates.Behaviour, c.ElvinixState);
+		Assert.DoesNotContain(Debug.Messages, m => m.Key == LogType.Exception);
 	}
 
 	[Fact]
