@@ -84,8 +84,9 @@ public class ElvinixRandomFleeBehaviour : ElvinixBehaviour
         float sqrDistToTarget = diffToTarget.sqrMagnitude;
         if (!Stop)
         {
-            // Within 0.05 units the target counts as reached and a new one is chosen at once.
-            if (sqrDistToTarget <= 0.05f * 0.05f)
+            // Within 0.05 units, or within this frame's step, the target counts as reached and a
+            // new one is chosen at once.
+            if (sqrDistToTarget <= Mathf.Max(0.05f * 0.05f, (currentVelocity * Time.deltaTime).sqrMagnitude))
             {
                 if (currentVelocity.magnitude > 0.1f)
                 {
@@ -95,10 +96,12 @@ public class ElvinixRandomFleeBehaviour : ElvinixBehaviour
             }
             else
             {
-                // Speeds up toward the target, capped at FleeMaxSpeed.
+                // Turns the velocity toward full speed straight at the target, by at most
+                // FleeAcceleration per second, so sideways speed is taken off too and it does not
+                // circle the target; capped at FleeMaxSpeed.
                 if (currentVelocity.sqrMagnitude <= FleeMaxSpeed * FleeMaxSpeed + 0.001f)
                 {
-                    currentVelocity += diffToTarget.normalized * FleeAcceleration * Time.deltaTime;
+                    currentVelocity = Vector3.MoveTowards(currentVelocity, diffToTarget.normalized * FleeMaxSpeed, FleeAcceleration * Time.deltaTime);
                     currentVelocity = Vector3.ClampMagnitude(currentVelocity, FleeMaxSpeed);
                 }
                 else if (currentVelocity.sqrMagnitude > FleeMaxSpeed * FleeMaxSpeed)

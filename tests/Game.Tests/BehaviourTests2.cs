@@ -315,9 +315,14 @@ public class BehaviourTests2 : WordGameTest
 		ElvinixHuntBehaviour hunt = e.ChildTransform.GetComponent<ElvinixHuntBehaviour>();
 		Assert.True(hunt.enabled);
 		float nearest = float.MaxValue, farthest = 0, gap = 0, chased = 0;
+		float[] reached = { float.MaxValue, float.MaxValue };
 		for (int i = 0; i < 340; i++)
 		{
 			Engine.Step(1f / 60);
+			for (int a = 0; a < areas.Length; a++)
+			{
+				reached[a] = Mathf.Min(reached[a], Vector3.Distance(c.transform.position, areas[a].transform.position));
+			}
 			float distance = areas.Min(a => Vector3.Distance(c.transform.position, a.transform.position));
 			nearest = Mathf.Min(nearest, distance);
 			farthest = Mathf.Max(farthest, distance);
@@ -328,6 +333,9 @@ public class BehaviourTests2 : WordGameTest
 		// little, a frozen course leaves straight); the hunter follows it close behind.
 		Assert.True(nearest < 1);
 		Assert.True(farthest < 6);
+		// It gets into both areas: it takes each target it reaches and heads for the next, instead of
+		// swinging past one target again and again.
+		Assert.True(reached.All(r => r < 0.5f));
 		Assert.True(gap < 5 && chased > 5);
 		Run(0.5f);
 		Assert.False(flee.enabled);
