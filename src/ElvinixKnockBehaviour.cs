@@ -17,6 +17,8 @@ public class ElvinixKnockBehaviour : ElvinixBehaviour {
     {
         var target = ElvinixUtility.Random(nemies);
         Initialize(elvinix, target, activeTime);
+        // Set again on every own start, as an earlier mutual knock may have cleared it.
+        fakeCollisionOnOther = true;
 
         if (knockEachOther) {
             // In mutual knocking neither side fakes collisions; real physics pushes them apart.

@@ -295,8 +295,26 @@ public class BehaviourTests : WordGameTest
 		Assert.True(k.UseGravity);
 		Assert.Equal(ElvinixStates.Tossed, k.ElvinixState);
 
+		// A knock first taken as partner by a mutual knock (broken off here) knocks one-sidedly when its own
+		// creature starts it.
 		Tap(x);
 		ElvinixKnockBehaviour other = e.ChildTransform.GetComponent<ElvinixKnockBehaviour>();
+		x.AbortBehaviours();
+		e.AbortBehaviours();
+		Choice(e, Entry(other, "C", alone: false));
+		for (int i = 0; i < 300 && (c.IsBusy || e.IsBusy); i++)
+		{
+			Engine.Step(1f / 60);
+		}
+		Tap(e);
+		relative = Meet(e, c);
+		Assert.Equal(relative * 5, c.GetComponent<Rigidbody>().velocity);
+		for (int i = 0; i < 300 && (x.IsBusy || e.IsBusy); i++)
+		{
+			Engine.Step(1f / 60);
+		}
+
+		Tap(x);
 		Assert.Same(other, Current(e));
 		Meet(x, e);
 		Assert.Equal(ElvinixStates.Tossed, x.ElvinixState);
