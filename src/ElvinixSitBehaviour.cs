@@ -48,8 +48,8 @@ public class ElvinixSitBehaviour : ElvinixBehaviour
         if (sphereCollider != null && modifyCollision)
         {
             defaultColliderCenter = sphereCollider.center;
-            // The default centre is kept only when modifyCollision is set, yet Abort restores it
-            // regardless.
+            // The default centre is kept only when modifyCollision is set, and Abort restores it
+            // only then.
             sphereCollider.center = collisionSphereCenter;
         }
 
@@ -72,7 +72,7 @@ public class ElvinixSitBehaviour : ElvinixBehaviour
         me.CollideWith(other);
         other.CollideWith(me);
 
-        if (sphereCollider != null)
+        if (sphereCollider != null && modifyCollision)
         {
             sphereCollider.center = defaultColliderCenter;
             sphereCollider = null;
