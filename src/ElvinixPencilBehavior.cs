@@ -121,7 +121,7 @@ public class ElvinixPencilBehavior : ElvinixBehaviour {
             // paint threshold, so the approach can reach it.
             dest += dir *(minimumPaintDistance * 0.8f);
 
-            var destRotation = Quaternion.LookRotation(diff.normalized);
+            var destRotation = Quaternion.LookRotation(-diff.normalized);
 
             // moveToTargetSpeed is used as SmoothDamp's smooth time, so larger values make the
             // approach slower.

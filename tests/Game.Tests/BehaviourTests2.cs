@@ -95,10 +95,13 @@ public class BehaviourTests2 : WordGameTest
 		Material painted = new Material(Shader.Find("x"));
 		PencilPaintableObject near = Paintable(c.transform.position + new Vector3(2, 0, 0), painted);
 		PencilPaintableObject far = Paintable(c.transform.position + new Vector3(0, 0, 8), painted);
-		Add<ElvinixPencilBehavior>(c);
+		Add<ElvinixPencilBehavior>(c).rotationSpeed = 180;
 		Tap(c);
 		Assert.Equal(ElvinixStates.Behaviour, c.ElvinixState);
-		Run(6);
+		// On its way it turns to face the object.
+		Run(1);
+		Assert.True(Vector3.Dot(c.transform.forward, (near.transform.position - c.transform.position).normalized) > 0.9f);
+		Run(5);
 		Assert.True(near.AlreadyPainted);
 		Assert.Same(painted, near.renderer.sharedMaterial);
 		Assert.False(far.AlreadyPainted);
