@@ -278,7 +278,8 @@ public class ElvinixAppleBehaviour : ElvinixBehaviour
         float rad   = angle * Mathf.Deg2Rad;
         float slope = Mathf.Tan(rad);
         target.y = xSave * slope;
-        xSave += ySave / slope;
+        // The range the flat-ground formula below needs for a target at height y: x * x / (x - y / tan).
+        xSave *= xSave / (xSave - ySave / slope);
 
         float initialVelocity = Mathf.Sqrt((xSave * g)/Mathf.Sin(2 * rad));
 

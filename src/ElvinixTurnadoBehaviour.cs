@@ -95,10 +95,10 @@ public class ElvinixTurnadoBehaviour : ElvinixBehaviour
 
         angle += speed * Mathf.Deg2Rad * dt;
         height += HeightPerSec * dt;
-        // The angle is in radians but is wrapped at 360, so this only keeps it bounded.
-        while (angle > MaxDegreesSpeed)
+        // The angle is in radians, so it is wrapped at one full turn of 2 pi.
+        while (angle > Mathf.PI * 2)
         {
-            angle -= MaxDegreesSpeed;
+            angle -= Mathf.PI * 2;
         }
 
 		Vector3 target = origin + new Vector3(Mathf.Cos(angle) * Radius, height, Mathf.Sin(angle) * Radius);
