@@ -113,10 +113,14 @@ public class ElvinixBehaviourControl : ElvinixStateBehaviour
         if (currentBehaviour != null)
         {
             Debug.LogWarning("Elvinix already has a behaviour active, replacing with new one! [existing: " + currentBehaviour.GetType().Name + "  new: " + behaviour.GetType().Name + "]", this);
-            // The replaced behaviour is let go first, so its Abort does not reset the new one.
+            // A replaced behaviour is let go first, so its Abort does not reset the new one; one
+            // started again while it runs just restarts.
             ElvinixBehaviour replaced = currentBehaviour;
             currentBehaviour = null;
-            replaced.Abort();
+            if (replaced != behaviour)
+            {
+                replaced.Abort();
+            }
         }
 
         currentBehaviour = behaviour;

@@ -115,8 +115,8 @@ public class ElvinixHuntBehaviour : ElvinixBehaviour {
         var dir = magnitude != 0 ? (diff / magnitude) : diff;
 
         if(!alreadyCaught) {
-            // Catching fires only once per run; after that the hunter keeps following but does not
-            // trigger the catch again.
+            // Catching fires only once per run; after that the hunter keeps following (unless an
+            // active catch behaviour replaced it) but does not trigger the catch again.
             if ((other.transform.position - me.transform.position).sqrMagnitude <= CaughtDistance * CaughtDistance) {
                 CatchedOther();
                 alreadyCaught = true;
