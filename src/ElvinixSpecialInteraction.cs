@@ -33,8 +33,8 @@ public class ElvinixSpecialInteraction : MonoBehaviour
             ElvinixBehaviour[] behaviours = interactionEntries[i].availableBehaviours;
             for (int j = 0; j < behaviours.Length; ++j)
             {
-                // A null behaviour is kept in the list. InteractWithNemies skips it but still
-                // reports success, while TriggerRandom calls Initialize on it directly.
+                // A null behaviour is kept in the list. When it is picked, the interaction reports
+                // that nothing was triggered.
                 if (behaviours[j] == null)
                 {
                     Debug.LogWarning("Interaction entry [index:" + i + "] contains a null behaviour [index:" + j + "].", this);
@@ -104,8 +104,8 @@ public class ElvinixSpecialInteraction : MonoBehaviour
         // not considered.
         if (IsEntryPossible(entry, nemies))
         {
-            // Returns true even if the randomly picked behaviour is null, so a null slot still
-            // stops the search.
+            // Returns false if the randomly picked behaviour is null, so a null slot does not
+            // stop the search.
             return InteractWithNemies(nemies, entry.availableBehaviours);
         }
 
@@ -240,6 +240,10 @@ public class ElvinixSpecialInteraction : MonoBehaviour
                 // and 1.0 a roll of 0.6 picks index 2.
                 if (rollValue <= chanceSum)
                 {
+                    if (behaviours[i] == null)
+                    {
+                        return false;
+                    }
                     behaviours[i].Initialize(elvinix, (nemies != null) ? nemies[i] : null);
                     triggered = true;
                     break;
@@ -252,6 +256,10 @@ public class ElvinixSpecialInteraction : MonoBehaviour
                 // Rounding can leave the final cumulative sum just under the roll, so the last
                 // behaviour absorbs that gap.
                 int last = behaviours.Length - 1;
+                if (behaviours[last] == null)
+                {
+                    return false;
+                }
                 behaviours[last].Initialize(elvinix, (nemies != null) ? nemies[last] : null);
             }
 
@@ -336,7 +344,7 @@ public class ElvinixSpecialInteraction : MonoBehaviour
     /// <summary>
     /// This function will run all available behaviours, but it will
     /// pick out a random one. This is the default behaviour to instantiate.
-    /// It will return true if there was at least one behaviour to trigger.
+    /// It will return true if the picked behaviour was triggered.
     /// </summary>
     private bool InteractWithNemies(ElvinixControl[] nemies, ElvinixBehaviour[] availableBehaviours)
     {
@@ -348,7 +356,7 @@ public class ElvinixSpecialInteraction : MonoBehaviour
                 behaviour.Initialize(elvinix, nemies);
             }
 
-            return true;
+            return behaviour != null;
         }
 
         return false;

@@ -118,6 +118,10 @@ public class BehaviourTests : WordGameTest
 		Assert.Same(b, chosen(true, new[] { Entry(a, without: "fed"), Entry(b) }));
 		Assert.Same(fallback, chosen(false, new[] { Entry(a, "Z", alone: false) }));
 		Assert.Same(fallback, chosen(true, new[] { Entry(a, "Z", alone: false) }));
+		// A picked empty slot triggers nothing: in order the search goes on, at random the tap is refused.
+		Assert.Same(fallback, chosen(false, new[] { Entry(null) }));
+		Choice(c, Entry(null)).randomizeEntry = true;
+		Assert.False(c.Interact());
 
 		choice.defaultBehaviours = new ElvinixSpecialInteraction.DefaultBehaviourEntry[0];
 		Assert.False(c.Interact());
