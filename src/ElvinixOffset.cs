@@ -30,7 +30,7 @@ public class ElvinixOffset : ElvinixStateBehaviour
         behaviourControl = GetComponent<ElvinixBehaviourControl>();
 
         // Get elvinix transform
-        if(offsetSettings.offsetTransform != null)
+        if(offsetSettings != null && offsetSettings.offsetTransform != null)
         {
             elvinixTransform = offsetSettings.offsetTransform;
         }
@@ -62,7 +62,7 @@ public class ElvinixOffset : ElvinixStateBehaviour
     /// </summary>
     private void Update()
     {
-        if (elvinixTransform != null)
+        if (elvinixTransform != null && offsetSettings != null)
         {
             Vector3 targetPos = Vector3.zero;
 
@@ -173,7 +173,7 @@ public class ElvinixOffset : ElvinixStateBehaviour
     /// </summary>
     public void ForceTranslate()
     {
-        if (elvinixTransform != null)
+        if (elvinixTransform != null && offsetSettings != null)
         {
             switch (ElvinixState)
             {

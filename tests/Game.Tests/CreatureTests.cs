@@ -88,6 +88,15 @@ public class CreatureTests : SceneTest
 		Vector3 toCamera = (scene.mainCamera.transform.position - flyer.transform.position).normalized;
 		Assert.True(Vector3.Dot(flyer.transform.forward, toCamera) > 0.9f);
 		Assert.False(sound.isPlaying);
+
+		// A letter without offset settings has no offsets, and its collider gets its own radius back after being bounced on.
+		Object.DestroyImmediate(scene.elvinixDB.GetElvinixPrefab(ElvinixTypes.D).GetComponent<ElvinixOffsetSettings>());
+		ElvinixControl plain = Spawn(scene, ElvinixTypes.D, 1);
+		plain.GetComponent<ElvinixOffset>().OverrideBounceOnCollision(true);
+		plain.GetComponent<ElvinixOffset>().OverrideBounceOnCollision(false);
+		Assert.Equal(0.5f, ((SphereCollider)plain.GetComponent<Collider>()).radius);
+		Assert.Equal(0, plain.ChildTransform.Find("elvinix").localPosition.y, 3);
+		Assert.False(Logged(LogType.Exception, ""));
 	}
 
 	[Fact]
