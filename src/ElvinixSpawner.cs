@@ -83,7 +83,10 @@ public class ElvinixSpawner : InteractableObject
 
         // A spawner starts inactive; ActivateSpawner fades it in and enables its colliders.
         enabled = false;
-        GetComponent<Collider>().enabled = false;
+        for (int i = 0; i < cachedColliders.Length; i++)
+        {
+            cachedColliders[i].enabled = false;
+        }
     }
 
     private void OnDestroy()

@@ -192,6 +192,13 @@ public class WordGameTests : SceneTest
 		Assert.Equal(1, Gui.Count("AllNemiesSpawned"));
 		Run(2);
 		Assert.False(visualE.gameObject.activeSelf);
+
+		// A spawner of two colliders starts with both off.
+		ElvinixSpawner two = new GameObject("Spawner Z", typeof(BoxCollider), typeof(SphereCollider)).AddComponent<ElvinixSpawner>();
+		two.elvinixDB = spawnerE.elvinixDB;
+		two.MovementAreas = spawnerE.MovementAreas;
+		Engine.Step(1f / 60);
+		Assert.All(two.GetComponents<Collider>(), c => Assert.False(c.enabled));
 	}
 
 	// Taps the lower part of a spawner, below the creatures that fly above it.
