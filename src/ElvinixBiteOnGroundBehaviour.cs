@@ -130,13 +130,13 @@ public class ElvinixBiteOnGroundBehaviour : ElvinixHuntOnGroundBehaviour
                     earlyCancel = true;
                 }
 
-                // jumpTimer keeps running past jumpTime, so t is already 1 or more here and the
-                // way down jumps straight to its end.
-                float t = jumpTimer / jumpTime;
+                // jumpTimer keeps running past jumpTime, so the way down is timed from there and
+                // takes as long as the jump.
+                float t = (jumpTimer - jumpTime) / jumpTime;
                 Vector3 lookDir = downEndPosition - me.transform.position;
                 lookDir.Normalize();
                 Vector3 targetPos = downEndPosition - lookDir * 0.5f;
-                Quaternion targetRot = Quaternion.LookRotation(startPosition);
+                Quaternion targetRot = Quaternion.LookRotation(lookDir);
                 rigidbody.MovePosition(Vector3.Lerp(downStartPosition, targetPos, t));
                 rigidbody.MoveRotation(Quaternion.RotateTowards(rigidbody.rotation, targetRot, 200f * dt));
 
