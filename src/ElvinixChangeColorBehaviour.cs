@@ -98,6 +98,10 @@ public class ElvinixChangeColorBehaviour : ElvinixBehaviour
 			// The original material is restored only if one was swapped in.
 			this.meshRenderer.material = this.originalMaterial;
 		}
+		else if (this.changeBackToOriginal && this.materialHasColor)
+		{
+			this.meshRenderer.material.color = this.originalColor;
+		}
 		this.elapsedTime = 0f;
 		this.changedMaterial = false;
 		base.Abort();

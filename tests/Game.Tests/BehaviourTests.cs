@@ -432,6 +432,12 @@ public class BehaviourTests : WordGameTest
 		Run(0.3f);
 		Assert.False(change.enabled);
 		Assert.True(skin.material.color.g > 0.9f);
+
+		// Cut short mid-fade, it gets its own colour back.
+		Tap(c);
+		Run(0.25f);
+		c.AbortBehaviours();
+		Assert.Equal(Color.white, skin.material.color);
 	}
 
 	[Fact]
