@@ -82,6 +82,7 @@ public class ElvinixChangeColorBehaviour : ElvinixBehaviour
 			{
 				Material material = this.changeMaterials.Random<Material>();
 				this.meshRenderer.material = material;
+				this.materialHasColor = material.HasProperty("_Color");
 				this.changedMaterial = true;
 			}
 		}
@@ -95,7 +96,8 @@ public class ElvinixChangeColorBehaviour : ElvinixBehaviour
 	{
 		if (this.changedMaterial)
 		{
-			// The original material is restored only if one was swapped in.
+			// The swapped-in material's instance is destroyed and the original material restored.
+			Destroy(this.meshRenderer.material);
 			this.meshRenderer.material = this.originalMaterial;
 		}
 		else if (this.changeBackToOriginal && this.materialHasColor)
