@@ -80,7 +80,7 @@ public class ElvinixSpeedBehaviour : ElvinixBehaviour
 
     void SpawnTrailObject()
     {
-        if (trailObjectPrefab == null) return;
+        if (!spawnTrailObject || trailObjectPrefab == null) return;
 
 
         GameObject go = Instantiate(trailObjectPrefab, me.transform.position, trailObjectPrefab.transform.rotation);

@@ -411,6 +411,7 @@ public class BehaviourTests2 : WordGameTest
 		speed.speedMod = 1;
 		speed.activeTime = 3;
 		speed.activateElvinixTrail = true;
+		speed.spawnTrailObject = true;
 		speed.trailObjectPrefab = Prefab("Spark");
 		speed.trailObjectSpawnDelay = 0.4f;
 		float before = TopSpeed(c, 1);
@@ -430,6 +431,12 @@ public class BehaviourTests2 : WordGameTest
 		Assert.False(c.GetComponent<ElvinixTrail>().IsActive);
 		Run(0.6f);
 		Assert.True(TopSpeed(c, 1) < 2.01f);
+		Assert.Equal(7, Count("Spark(Clone)"));
+		// Without spawnTrailObject it drops none.
+		speed.spawnTrailObject = false;
+		GuiPart.Send("NFCScan", 'C');
+		Run(0.6f);
+		Assert.True(speed.enabled);
 		Assert.Equal(7, Count("Spark(Clone)"));
 	}
 
