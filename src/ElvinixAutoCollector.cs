@@ -145,7 +145,7 @@ public class ElvinixAutoCollector : ElvinixStateBehaviour
                     Parent.Despawn(false, dropPos);
                     if (successSound != null)
                     {
-                        AudioSource.PlayClipAtPoint(successSound, Vector3.zero);
+                        AudioSource.PlayClipAtPoint(successSound, transform.position);
                     }
                 }
                 else
