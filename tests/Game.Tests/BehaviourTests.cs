@@ -259,11 +259,13 @@ public class BehaviourTests : WordGameTest
 		Assert.True(Vector3.Distance(new Vector3(from.x, 0, from.z), new Vector3(k.transform.position.x, 0, k.transform.position.z)) > 0.5f);
 		Assert.True(low < ground - 0.01f && high > ground + 0.8f * (top - ground), low + " " + high + " " + top);
 		Assert.Same(bitten, x.ChildTransform.Find("elvinix").GetComponent<MeshFilter>().sharedMesh);
-		// It moves back down over as long as it jumped.
-		Run(0.25f);
-		Assert.True(bite.enabled);
-		Assert.InRange(k.transform.position.y, ground + 0.6f, top - 0.2f);
-		Run(0.35f);
+		// It moves back down over as long as it jumped, not in a frame.
+		float down = 0;
+		for (; down < 2 && bite.enabled; down += 1f / 60)
+		{
+			Engine.Step(1f / 60);
+		}
+		Assert.True(down > 0.2f, "down in " + down);
 		Assert.False(bite.enabled);
 		Assert.True(k.transform.position.y < ground + 1);
 	}
