@@ -118,6 +118,10 @@ public class BehaviourTests : WordGameTest
 		Assert.Same(b, chosen(true, new[] { Entry(a, without: "fed"), Entry(b) }));
 		Assert.Same(fallback, chosen(false, new[] { Entry(a, "Z", alone: false) }));
 		Assert.Same(fallback, chosen(true, new[] { Entry(a, "Z", alone: false) }));
+		// A picked empty slot triggers nothing: in order the search goes on, at random the tap is refused.
+		Assert.Same(fallback, chosen(false, new[] { Entry(null) }));
+		Choice(c, Entry(null)).randomizeEntry = true;
+		Assert.False(c.Interact());
 
 		choice.defaultBehaviours = new ElvinixSpecialInteraction.DefaultBehaviourEntry[0];
 		Assert.False(c.Interact());
@@ -263,7 +267,13 @@ public class BehaviourTests : WordGameTest
 		Assert.True(Vector3.Distance(new Vector3(from.x, 0, from.z), new Vector3(k.transform.position.x, 0, k.transform.position.z)) > 0.5f);
 		Assert.True(low < ground - 0.01f && high > ground + 0.8f * (top - ground), low + " " + high + " " + top);
 		Assert.Same(bitten, x.ChildTransform.Find("elvinix").GetComponent<MeshFilter>().sharedMesh);
-		Run(0.1f);
+		// It moves back down over as long as it jumped, not in a frame.
+		float down = 0;
+		for (; down < 2 && bite.enabled; down += 1f / 60)
+		{
+			Engine.Step(1f / 60);
+		}
+		Assert.True(down > 0.2f, "down in " + down);
 		Assert.False(bite.enabled);
 		Assert.True(k.transform.position.y < ground + 1);
 	}
@@ -456,6 +466,12 @@ public class BehaviourTests : WordGameTest
 		Run(0.3f);
 		Assert.False(change.enabled);
 		Assert.True(skin.material.color.g > 0.9f);
+
+		// Cut short mid-fade, it gets its own colour back.
+		Tap(c);
+		Run(0.25f);
+		c.AbortBehaviours();
+		Assert.Equal(Color.white, skin.material.color);
 	}
 
 	[Fact]
