@@ -90,10 +90,11 @@ public class SplashFadeScreenNode : ScriptAction
 
 	protected override void OnExecuted()
 	{
-		// Update runs on the same thread, so this loop can never see fading turn false.
-		while ( fading )
+		if ( fading )
 		{
-			// wait for the prev color fade to finish
+			// Update runs on the same thread, so waiting here for the prev color fade would never
+			// end: it is ended here, and the new fade starts over from its own source color.
+			fading = false;
 		}
 
 		sourceColor = sourceColorPort.GetValue();

@@ -253,6 +253,12 @@ public class NodeTests : SceneTest
 		Assert.InRange((int)fade.GetOutput("onTick"), 30, 31);
 		Assert.False(ready.IsDone);
 		Assert.Equal("splash", Application.loadedLevelName);
+		Start(fade, script, "sourceColor", new Color(1, 1, 1), "fadeTime", 0.5f);
+		Run(0.2f);
+		Start(fade, script, "sourceColor", new Color(1, 0, 0), "fadeTime", 0.5f); // again while fading: takes its place
+		Run(0.6f);
+		Assert.True(fade.IsDone);
+		Assert.Equal(new Color(1, 0, 0, 0), fade.GetOutput("resultColor"));
 
 		splash.SendMessage("LevelActivateEvent");
 		Run(0.05f);
