@@ -55,9 +55,8 @@ public class MoveTicketTrain : ScriptAction {
     /// </summary>
     /// <param name="dt">Delta time in seconds.</param>
     public override void Update(float dt) {
-        // started is checked second, so before execution train is still null and the GetComponent
-        // call throws.
-        if (!train.GetComponent<TrainMovementInterpolation>().getIsMoving() && started) {
+        // started is checked first, so before execution the still null train is not touched.
+        if (started && !train.GetComponent<TrainMovementInterpolation>().getIsMoving()) {
             SetAsDone();
         }
         base.Update(dt);

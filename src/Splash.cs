@@ -122,7 +122,7 @@ public class SplashReadyNode : ScriptAction
 	{
 		base.Update( dt );
 
-		if ( splash.Ready )
+		if ( splash != null && splash.Ready )
 		{
 			SetAsDone();
 		}
@@ -133,8 +133,7 @@ public class SplashReadyNode : ScriptAction
 		splash = splashPort.GetValue();
 		if ( splash == null )
 		{
-			// Failing here is deliberate, because Update would otherwise dereference null on every
-			// frame.
+			// Failing here is deliberate, because Update would otherwise wait forever on a null splash.
 			throw new System.Exception( "splash is null" );
 		}
 	}

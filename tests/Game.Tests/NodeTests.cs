@@ -149,6 +149,9 @@ public class NodeTests : SceneTest
 		}
 		train.AddComponent<TrainMovementInterpolation>();
 
+		MoveTicketTrain idle = new MoveTicketTrain();
+		idle.Update(1f / 60); // a graph may update a node before it runs: no train yet, nothing happens
+		Assert.False(idle.IsDone);
 		MoveTicketTrain move = Start(new MoveTicketTrain(), Holder(), "Actor", new ScriptActor("train", train), "Target Pos", 10f, "Time", 1f, "Ease", true);
 		Run(0.5f);
 		Assert.False(move.IsDone);
@@ -245,6 +248,7 @@ public class NodeTests : SceneTest
 		JsonUtility.FromJsonOverwrite("{\"nextSceneIndex\":2}", splash);
 		Script script = Holder(root.transform);
 		Assert.Equal("splash is null", Assert.Throws<Exception>(() => Exec(new SplashReadyNode())).Message);
+		new SplashReadyNode().Update(1f / 60); // updated before it runs: no splash yet, nothing happens
 		SplashReadyNode ready = Start(new SplashReadyNode(), script, "splash", splash);
 		SplashFadeScreenNode fade = Start(new SplashFadeScreenNode(), script, "sourceColor", new Color(0, 0, 0), "fadeTime", 0.5f);
 		Run(1f);
