@@ -97,7 +97,7 @@ public class TimedJobs : MonoBehaviour {
 		{
 			// Wait time drops by scaled delta, so jobs stall while timeScale is zero.
 			entries[i].waitTime -= deltaTime;
-			if (entries[i].waitTime <= 0.0f)
+			if (entries[i].waitTime <= 0.0f && !removeEntries.Contains(entries[i]))
 			{
 				entries[i].Execute();
 				// Finished entries are removed after the loop, so the list is never shrunk while
@@ -152,10 +152,10 @@ public class TimedJobs : MonoBehaviour {
 			// queued match.
 			for (int i = 0; i < instance.entries.Count && limitCount > 0; i++)
 			{
-				if (instance.entries[i].jobName == jobName)
+				if (instance.entries[i].jobName == jobName && !instance.removeEntries.Contains(instance.entries[i]))
 				{
-					// Terminated jobs are only marked here. They leave the list at the end of the
-					// next Update, together with the finished ones.
+					// Terminated jobs are only marked here, and a marked one is not run or marked again.
+					// They leave the list at the end of the next Update, together with the finished ones.
 					instance.removeEntries.Add(instance.entries[i]);
 					limitCount--;
 					count++;

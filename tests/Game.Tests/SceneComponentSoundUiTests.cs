@@ -250,6 +250,21 @@ public class SceneComponentSoundUiTests : SceneComponentTest
 		Assert.Equal(1, counter.Updates);
 	}
 
+	[Fact]
+	public void TerminatedTimedJobsDoNotRunAndEachTerminateTakesAnotherJob()
+	{
+		new GameObject("timed jobs").AddComponent<TimedJobs>();
+		List<string> ran = new List<string>();
+		TimedJobs.EnqueueJob("reset", 0.01f, () => ran.Add("first")); // all due within the next frame
+		TimedJobs.EnqueueJob("reset", 0.01f, () => ran.Add("second"));
+		TimedJobs.EnqueueJob("keep", 0.01f, () => ran.Add("keep"));
+		Assert.True(TimedJobs.TerminateJob("reset"));
+		Assert.True(TimedJobs.TerminateJob("reset"));
+		Assert.False(TimedJobs.TerminateJob("reset"));
+		Run(0.1f);
+		Assert.Equal(new[] { "keep" }, ran);
+	}
+
 	static string RepositoryRoot()
 	{
 		DirectoryInfo folder = new DirectoryInfo(AppContext.BaseDirectory);
