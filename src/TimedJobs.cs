@@ -87,7 +87,10 @@ public class TimedJobs : MonoBehaviour {
 
 	void OnDisable ()
 	{
-		instance = null;
+		if (instance == this)
+		{
+			instance = null;
+		}
 	}
 
 	// Update is called once per frame
