@@ -397,10 +397,10 @@ public class NodeTests : SceneTest
 		Assert.Equal(true, buy.GetOutput("result"));
 		Assert.True(Logged(LogType.Log, "Transaction letters_pack {amount: 1.99, currency: EUR, receiptPurchaseData: null, signature: null}"));
 
-		send = new AnalyticsSendEventScriptAction();
-		Assert.Throws<ArgumentException>(() => Exec(send, "eventName", "twice",
-			"parameterKeys", new[] { "word", "word" }, "parameterValues", new object[] { "a", "b" }));
-		Assert.False(send.IsDone);
+		send = Exec(new AnalyticsSendEventScriptAction(), "eventName", "twice",
+			"parameterKeys", new[] { "word", "word" }, "parameterValues", new object[] { "a", "b" });
+		Assert.True(send.IsDone);
+		Assert.True(Logged(LogType.Log, "CustomEvent twice {word: b}"));
 		Assert.Equal(false, Exec(new AnalyticsSendEventScriptAction(), "eventName", "short",
 			"parameterKeys", new[] { "word" }, "parameterValues", new object[0]).GetOutput("result"));
 	}

@@ -59,22 +59,22 @@ namespace Analytics.ScriptingNodes
                     if (!string.IsNullOrEmpty(key) && val != null)
                     {
                         // Only int, float, bool and string are accepted; double, long and others
-                        // are rejected.
+                        // are rejected. A repeated key keeps its last value.
                         if (val is int)
                         {
-                            evData.Add(key, (int)val);
+                            evData.Set(key, (int)val);
                         }
                         else if (val is float)
                         {
-                            evData.Add(key, (float)val);
+                            evData.Set(key, (float)val);
                         }
                         else if (val is bool)
                         {
-                            evData.Add(key, (bool)val);
+                            evData.Set(key, (bool)val);
                         }
                         else if(val is string)
                         {
-                            evData.Add(key, val as string);
+                            evData.Set(key, val as string);
                         }
                         else
                         {
