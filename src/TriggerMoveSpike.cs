@@ -56,8 +56,8 @@ public class TriggerMoveSpike : BaseTrigger
             for (int i = 0; i < originalPositions.Length; i++)
             {
                 originalPositions[i] = moveTransforms[i].TransformPoint(vp);
-                // Unlike the branch above, this one requires each transform to have a parent.
-                originalPositions[i] = moveTransforms[i].parent.InverseTransformPoint(originalPositions[i]);
+                // As in the branch above, a transform without a parent keeps the world point.
+                originalPositions[i] = moveTransforms[i].parent != null ? moveTransforms[i].parent.InverseTransformPoint(originalPositions[i]) : originalPositions[i];
                 moveTransforms[i].localPosition = originalPositions[i];
             }
         }
