@@ -90,10 +90,11 @@ public class SplashFadeScreenNode : ScriptAction
 
 	protected override void OnExecuted()
 	{
-		// Update runs on the same thread, so this loop can never see fading turn false.
-		while ( fading )
+		if ( fading )
 		{
-			// wait for the prev color fade to finish
+			// Update runs on the same thread, so waiting here for the prev color fade would never
+			// end: it is ended here, and the new fade starts over from its own source color.
+			fading = false;
 		}
 
 		sourceColor = sourceColorPort.GetValue();
@@ -121,7 +122,7 @@ public class SplashReadyNode : ScriptAction
 	{
 		base.Update( dt );
 
-		if ( splash.Ready )
+		if ( splash != null && splash.Ready )
 		{
 			SetAsDone();
 		}
@@ -132,8 +133,7 @@ public class SplashReadyNode : ScriptAction
 		splash = splashPort.GetValue();
 		if ( splash == null )
 		{
-			// Failing here is deliberate, because Update would otherwise dereference null on every
-			// frame.
+			// Failing here is deliberate, because Update would otherwise wait forever on a null splash.
 			throw new System.Exception( "splash is null" );
 		}
 	}

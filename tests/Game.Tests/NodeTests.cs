@@ -149,6 +149,9 @@ public class NodeTests : SceneTest
 		}
 		train.AddComponent<TrainMovementInterpolation>();
 
+		MoveTicketTrain idle = new MoveTicketTrain();
+		idle.Update(1f / 60); // a graph may update a node before it runs: no train yet, nothing happens
+		Assert.False(idle.IsDone);
 		MoveTicketTrain move = Start(new MoveTicketTrain(), Holder(), "Actor", new ScriptActor("train", train), "Target Pos", 10f, "Time", 1f, "Ease", true);
 		Run(0.5f);
 		Assert.False(move.IsDone);
@@ -245,6 +248,7 @@ public class NodeTests : SceneTest
 		JsonUtility.FromJsonOverwrite("{\"nextSceneIndex\":2}", splash);
 		Script script = Holder(root.transform);
 		Assert.Equal("splash is null", Assert.Throws<Exception>(() => Exec(new SplashReadyNode())).Message);
+		new SplashReadyNode().Update(1f / 60); // updated before it runs: no splash yet, nothing happens
 		SplashReadyNode ready = Start(new SplashReadyNode(), script, "splash", splash);
 		SplashFadeScreenNode fade = Start(new SplashFadeScreenNode(), script, "sourceColor", new Color(0, 0, 0), "fadeTime", 0.5f);
 		Run(1f);
@@ -253,6 +257,12 @@ public class NodeTests : SceneTest
 		Assert.InRange((int)fade.GetOutput("onTick"), 30, 31);
 		Assert.False(ready.IsDone);
 		Assert.Equal("splash", Application.loadedLevelName);
+		Start(fade, script, "sourceColor", new Color(1, 1, 1), "fadeTime", 0.5f);
+		Run(0.2f);
+		Start(fade, script, "sourceColor", new Color(1, 0, 0), "fadeTime", 0.5f); // again while fading: takes its place
+		Run(0.6f);
+		Assert.True(fade.IsDone);
+		Assert.Equal(new Color(1, 0, 0, 0), fade.GetOutput("resultColor"));
 
 		splash.SendMessage("LevelActivateEvent");
 		Run(0.05f);
@@ -387,10 +397,10 @@ public class NodeTests : SceneTest
 		Assert.Equal(true, buy.GetOutput("result"));
 		Assert.True(Logged(LogType.Log, "Transaction letters_pack {amount: 1.99, currency: EUR, receiptPurchaseData: null, signature: null}"));
 
-		send = new AnalyticsSendEventScriptAction();
-		Assert.Throws<ArgumentException>(() => Exec(send, "eventName", "twice",
-			"parameterKeys", new[] { "word", "word" }, "parameterValues", new object[] { "a", "b" }));
-		Assert.False(send.IsDone);
+		send = Exec(new AnalyticsSendEventScriptAction(), "eventName", "twice",
+			"parameterKeys", new[] { "word", "word" }, "parameterValues", new object[] { "a", "b" });
+		Assert.True(send.IsDone);
+		Assert.True(Logged(LogType.Log, "CustomEvent twice {word: b}"));
 		Assert.Equal(false, Exec(new AnalyticsSendEventScriptAction(), "eventName", "short",
 			"parameterKeys", new[] { "word" }, "parameterValues", new object[0]).GetOutput("result"));
 	}
