@@ -409,7 +409,10 @@ public class SoundGroup : MonoBehaviour {
 
 				bool isSamePrio = prio == exclusivePrio;
 				exclusivePrio = prio;
-				exclusivePlayingCount++;
+				if (!isExclusive)
+				{
+					exclusivePlayingCount++;
+				}
 				isExclusive = true;
 				isWaitingExclusive = false;
 
@@ -854,6 +857,7 @@ public class SoundGroup : MonoBehaviour {
 			foreach (SoundGroup sound in sounds)
 			{
 				sound.isExclusive = true;
+				sound.isWaitingExclusive = false;
 				exclusivePlayingCount++;
 			}
 			

@@ -76,6 +76,7 @@ public class SceneComponentSoundUiTests : SceneComponentTest
 		Assert.Equal(1f, effects.volume, 3);
 
 		narrator.Play();
+		narrator.Play(); // playing it again while it plays counts once
 		Run(0.2f); // fades lower groups to exclusiveOtherVolume 0.2 in 0.1 s
 		Assert.Equal(0.6f * 0.2f, music.volume, 3);
 		Assert.Equal(0.2f, effects.volume, 3);
@@ -89,6 +90,15 @@ public class SceneComponentSoundUiTests : SceneComponentTest
 		Run(0.8f); // ended again, idle 0.2 s, then back up over exclusiveOtherResetTime 0.3 s
 		Assert.Equal(0.6f, music.volume, 3);
 		Assert.Equal(1f, effects.volume, 3);
+
+		// A lower sound played during the line waits, takes over when the line ends, and its end resets too.
+		SoundGroup chime = Sound("effects", Clip("chime", 0.7f));
+		narrator.Play();
+		chime.Play();
+		Run(0.6f);
+		Assert.Equal(0.6f * 0.2f, music.volume, 3);
+		Run(0.7f); // the chime ended at 0.7 s
+		Assert.Equal(0.6f, music.volume, 3);
 	}
 
 	[Fact]
