@@ -24,6 +24,7 @@ public class ElvinixSoundController : MonoBehaviour
     private float replaceStartVolume;
     private AudioClip replacedClip;
     private bool replaceLoop;
+    private bool replacedClipStarted;
 
     private void Awake()
     {
@@ -49,11 +50,14 @@ public class ElvinixSoundController : MonoBehaviour
                 if (replacedClip != null)
                 {
                     float t = (replaceTimer - fadeTime) / fadeTime;
-                    // These run on every frame of the fade-in half, so the clip is assigned and
-                    // Play restarts it each frame until the transition ends.
-                    GetComponent<AudioSource>().clip = replacedClip;
-                    GetComponent<AudioSource>().loop = replaceLoop;
-                    GetComponent<AudioSource>().Play();
+                    // The clip is assigned and started on the first frame of the fade-in half only.
+                    if (!replacedClipStarted)
+                    {
+                        replacedClipStarted = true;
+                        GetComponent<AudioSource>().clip = replacedClip;
+                        GetComponent<AudioSource>().loop = replaceLoop;
+                        GetComponent<AudioSource>().Play();
+                    }
                     soundGroup.Volume = Mathf.Lerp(0, maxLoopSoundVolume, t);
                 }
                 else
@@ -143,6 +147,7 @@ public class ElvinixSoundController : MonoBehaviour
         replaceStartVolume = soundGroup.Volume;
         replacedClip = audioClip;
         replaceLoop = looping;
+        replacedClipStarted = false;
     }
 
     private void KeepVolumeMax()

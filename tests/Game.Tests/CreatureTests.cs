@@ -65,6 +65,11 @@ public class CreatureTests : SceneTest
 			Vector3 before = flyer.transform.position;
 			Engine.Step(Frame);
 			path += (flyer.transform.position - before).magnitude;
+			if (i == 8)
+			{
+				float played = walker.transform.Find("Sound").GetComponent<AudioSource>().time;
+				Assert.True(played > 0.1f, "spawn sound at " + played); // plays on through its fade-in
+			}
 			highest = Mathf.Max(highest, Mathf.Abs(walker.transform.position.y));
 			if (i >= 120)
 			{
