@@ -494,7 +494,7 @@ public class SoundGroup : MonoBehaviour {
 	public static void InterpolateSetGroupVolume(string groupName,float groupVolume,float interpolateTime)
 	{
 		Group group = GetGroup(groupName);
-		TimedJobs.RunCoroutine(InterpolateGroupVolumeRoutine(group,group.Volume,groupVolume,interpolateTime));
+		TimedJobs.RunCoroutine(InterpolateGroupVolumeRoutine(group,group.UnscaledVolume,groupVolume,interpolateTime));
 	}
 
 	private static IEnumerator InterpolateGroupVolumeRoutine(Group group,float fromVolume,float toVolume,float time)
@@ -585,6 +585,7 @@ public class SoundGroup : MonoBehaviour {
 				}
 				else
 				{
+					kvp.Value.ModInterpolateIndex = -1;
 					kvp.Value.SetVolumeMod(groupVolume);
 				}
 			}
@@ -603,6 +604,7 @@ public class SoundGroup : MonoBehaviour {
 				}
 				else
 				{
+					kvp.Value.ModInterpolateIndex = -1;
 					kvp.Value.SetVolumeMod(1.0f);
 				}
 			}
@@ -722,7 +724,7 @@ public class SoundGroup : MonoBehaviour {
 						{
 							if (float.TryParse(split[1],NumberStyles.Float | NumberStyles.AllowThousands,CultureInfo.InvariantCulture,out exclusiveIdleTime))
 							{
-								exclusiveIdleTime = Mathf.Clamp01(exclusiveIdleTime);
+								exclusiveIdleTime = Mathf.Max(exclusiveIdleTime,0.0f);
 							}
 							else 
 							{
@@ -748,7 +750,7 @@ public class SoundGroup : MonoBehaviour {
 						{
 							if (float.TryParse(split[1],NumberStyles.Float | NumberStyles.AllowThousands,CultureInfo.InvariantCulture,out exclusiveOtherFadeTime))
 							{
-								exclusiveOtherFadeTime = Mathf.Clamp01(exclusiveOtherFadeTime);
+								exclusiveOtherFadeTime = Mathf.Max(exclusiveOtherFadeTime,0.0f);
 							}
 							else
 							{
@@ -761,7 +763,7 @@ public class SoundGroup : MonoBehaviour {
 						{
 							if (float.TryParse(split[1],NumberStyles.Float | NumberStyles.AllowThousands,CultureInfo.InvariantCulture,out exclusiveOtherResetTime))
 							{
-								exclusiveOtherResetTime = Mathf.Clamp01(exclusiveOtherResetTime);
+								exclusiveOtherResetTime = Mathf.Max(exclusiveOtherResetTime,0.0f);
 							}
 							else
 							{
