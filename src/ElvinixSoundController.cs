@@ -139,6 +139,12 @@ public class ElvinixSoundController : MonoBehaviour
 
     public void ReplaceSound(AudioClip audioClip, bool looping, float transitionTime)
     {
+        // A transition to the same clip that is already running is kept, so callers that ask
+        // every frame do not restart it.
+        if (isReplacing && audioClip == replacedClip)
+        {
+            return;
+        }
         isReplacing = true;
         // When nothing is playing there is nothing to fade out, so the timer starts at the
         // midpoint and goes straight to the fade-in half.
