@@ -83,7 +83,7 @@ public class TruckSoundController : MonoBehaviour {
 			startStopT -= 10 * Time.deltaTime;
 			startStopT = Mathf.Clamp01(startStopT);
 
-			truckAudioSource.volume = startStopT;
+			truckAudioSource.volume = Mathf.Min(truckAudioSource.volume, startStopT);
 		}
 	}
 }
