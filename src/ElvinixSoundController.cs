@@ -24,6 +24,7 @@ public class ElvinixSoundController : MonoBehaviour
     private float replaceStartVolume;
     private AudioClip replacedClip;
     private bool replaceLoop;
+    private bool replacedClipStarted;
 
     private void Awake()
     {
@@ -49,11 +50,14 @@ public class ElvinixSoundController : MonoBehaviour
                 if (replacedClip != null)
                 {
                     float t = (replaceTimer - fadeTime) / fadeTime;
-                    // These run on every frame of the fade-in half, so the clip is assigned and
-                    // Play restarts it each frame until the transition ends.
-                    GetComponent<AudioSource>().clip = replacedClip;
-                    GetComponent<AudioSource>().loop = replaceLoop;
-                    GetComponent<AudioSource>().Play();
+                    // The clip is assigned and started on the first frame of the fade-in half only.
+                    if (!replacedClipStarted)
+                    {
+                        replacedClipStarted = true;
+                        GetComponent<AudioSource>().clip = replacedClip;
+                        GetComponent<AudioSource>().loop = replaceLoop;
+                        GetComponent<AudioSource>().Play();
+                    }
                     soundGroup.Volume = Mathf.Lerp(0, maxLoopSoundVolume, t);
                 }
                 else
@@ -135,6 +139,12 @@ public class ElvinixSoundController : MonoBehaviour
 
     public void ReplaceSound(AudioClip audioClip, bool looping, float transitionTime)
     {
+        // A transition to the same clip that is already running is kept, so callers that ask
+        // every frame do not restart it.
+        if (isReplacing && audioClip == replacedClip)
+        {
+            return;
+        }
         isReplacing = true;
         // When nothing is playing there is nothing to fade out, so the timer starts at the
         // midpoint and goes straight to the fade-in half.
@@ -143,6 +153,7 @@ public class ElvinixSoundController : MonoBehaviour
         replaceStartVolume = soundGroup.Volume;
         replacedClip = audioClip;
         replaceLoop = looping;
+        replacedClipStarted = false;
     }
 
     private void KeepVolumeMax()
