@@ -382,15 +382,15 @@ public class EffectFur : MonoBehaviour {
 				}            			
 				clothChildSkinnedMesh.sharedMesh.boneWeights = weights;                 
 			}
-
-			//
-			// Reduce mesh in character
-			//
-			IndiceOptimizeCharacter();
-
-			// Reapply fur
-			FurUpdate();
 		}
+
+		//
+		// Reduce mesh in character
+		//
+		IndiceOptimizeCharacter();
+
+		// Reapply fur
+		FurUpdate();
 	}
 
 	/// <summary>

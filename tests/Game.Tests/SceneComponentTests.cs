@@ -99,6 +99,13 @@ public class SceneComponentTests : SceneComponentTest
 		Assert.Equal(5 * 3, shells.triangles.Length); // of the trimmed body
 		Assert.Equal(0.2f, shells.colors[0].a, 3);
 		Assert.Equal(1f, shells.colors[19].a, 3);
+
+		// Emptying the clothing array takes the clothes off and gives the body and the fur back their triangles.
+		fur.clothingReference = new GameObject[0];
+		Engine.Step(Frame);
+		Assert.Null(model.transform.Find("__body_clothing"));
+		Assert.Equal(new[] { 0, 1, 2, 1, 3, 2 }, body.sharedMesh.triangles);
+		Assert.Equal(5 * 6, model.transform.Find("__body_fur").GetComponent<SkinnedMeshRenderer>().sharedMesh.triangles.Length);
 	}
 
 	[Fact]
