@@ -518,7 +518,7 @@ public class Impostor : MonoBehaviour
         impostorMaterial.mainTexture = impostorTexture;
 
         // calc
-        Vector3 lossyScale = transform.localScale;
+        Vector3 lossyScale = transform.lossyScale;
 
         impostorTransform.localPosition = new Vector3(
             boundsOffset.x / lossyScale.x,

@@ -142,9 +142,12 @@ public class SceneComponentTests : SceneComponentTest
 	public void DistantModelIsReplacedByACameraFacingImpostorAndRestoredCloseUp()
 	{
 		Camera camera = MainCamera(Vector3.zero);
-		GameObject tree = new GameObject("tree");
-		tree.transform.position = new Vector3(0, 0, 10);
+		// The tree stands in a forest scaled by 2, its model 1 unit (2 in the world) in front of it.
+		GameObject tree = Child("tree", new GameObject("forest"));
+		tree.transform.parent.localScale = 2 * Vector3.one;
+		tree.transform.localPosition = new Vector3(0, 0, 5);
 		GameObject model = Child("model", tree);
+		model.transform.localPosition = Vector3.forward;
 		Mesh box = new Mesh();
 		box.vertices = new[] { -Vector3.one, Vector3.one, Vector3.up };
 		box.triangles = new[] { 0, 1, 2 };
@@ -164,6 +167,8 @@ public class SceneComponentTests : SceneComponentTest
 		Assert.True(quad.activeSelf);
 		Assert.IsType<RenderTexture>(quad.GetComponent<MeshRenderer>().sharedMaterial.mainTexture);
 		Near(Vector3.forward, quad.transform.forward);
+		Near(new Vector3(0, 0, 12), quad.transform.position); // on the model's centre
+		Assert.InRange(quad.transform.lossyScale.x, 3.46f, 3.5f); // just over the bounding radius, 4 * sqrt(3) / 2
 
 		camera.transform.position = new Vector3(0, 0, 5);
 		Engine.Step(Frame);
