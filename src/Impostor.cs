@@ -154,8 +154,8 @@ public class Impostor : MonoBehaviour
                     // re-render; e.g. moving from 100 to 110 gives 0.001.
                     float ud = 0.01f * (Mathf.Abs(camToObjectDistance - lastDistance) / lastDistance);
                     // Angular error is 0 when the view direction is unchanged and grows towards 1
-                    // as it turns 90 degrees.
-                    float ad = 1f - Mathf.Abs(Vector3.Dot(lastDirection, camToObject));
+                    // as it turns 90 degrees, and 2 as it turns right round.
+                    float ad = 1f - Vector3.Dot(lastDirection, camToObject);
                     float errorRate = Mathf.Max(ad, ud);
 
                     if (errorRate >= maximumAllowedImpostorError)
