@@ -526,6 +526,11 @@ public class EffectFur : MonoBehaviour {
 			}
 		}
 
+		// No shells, no fur mesh to optimize
+		if(shellsAmount == 0) {
+			return;
+		}
+
 		//
 		// Optimize shells by map
 		//
