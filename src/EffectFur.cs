@@ -424,6 +424,7 @@ public class EffectFur : MonoBehaviour {
 	private void FurUpdate() {
 		// Destroy previous
 		Destroy(furChild);
+		Destroy(furMesh);
 
 		isMeshInit = true;
 
@@ -496,6 +497,9 @@ public class EffectFur : MonoBehaviour {
 			furChild.GetComponent<SkinnedMeshRenderer>().sharedMesh = new Mesh();
 			furChild.GetComponent<SkinnedMeshRenderer>().sharedMesh.name = "fur";
 			furChild.GetComponent<SkinnedMeshRenderer>().sharedMesh.CombineMeshes(combine);  
+			for (int i=0; i<shellsAmount; i++) {
+				Destroy(combine[i].mesh);
+			}
 
 			// Cache mesh
 			furMesh = furChild.GetComponent<SkinnedMeshRenderer>().sharedMesh;
