@@ -18,6 +18,9 @@ public class EffectFur : MonoBehaviour {
 	// Backups
 	private int[] backupTriangles;
 
+	// Body mesh built last, destroyed when the next one replaces it
+	private Mesh bodyMesh;
+
 	// Clothing vertexes references
 	private bool[] cutVertexCharacter;
 	private bool[] cutVertexFur;
@@ -123,6 +126,8 @@ public class EffectFur : MonoBehaviour {
 		// Update                                			
 		GetComponent<SkinnedMeshRenderer>().sharedMesh = mesh2;
 		GetComponent<SkinnedMeshRenderer>().quality = SkinQuality.Bone4;
+		Destroy(bodyMesh);
+		bodyMesh = mesh2;
 	}		
 
 	/// <summary>
@@ -158,6 +163,9 @@ public class EffectFur : MonoBehaviour {
 	/// </summary>
 	private void ClothingUpdate() {
 		// Destroy current
+		if(clothChild) {
+			Destroy(clothChildSkinnedMesh.sharedMesh);
+		}
 		Destroy(clothChild);
 
 		// Flag
@@ -360,6 +368,9 @@ public class EffectFur : MonoBehaviour {
 
 				// Combine pieces
 				clothChildSkinnedMesh.sharedMesh.CombineMeshes(combine);
+				for(int i=0; i<pieces; i++) {
+					Destroy(combine[i].mesh);
+				}
 
 				// Check number of vertices and notify user in errors
 				if(clothChildSkinnedMesh.sharedMesh.vertexCount > 65536){
