@@ -265,6 +265,7 @@ public class ElvinixCameraShake : MonoBehaviour
 			
 			interpolateTimer = 0;
 			
+			isStarting = false;
 			isStopping = true;
 		}
 	}
