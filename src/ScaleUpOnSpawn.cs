@@ -20,10 +20,10 @@ public class ScaleUpOnSpawn : MonoBehaviour
 		timer += Time.deltaTime;
 		if (timer < spawnTime)
 		{
-			// Linear scale over spawnTime. For example, with spawnTime 1 and timer 0.25 the scale
-			// is 0.25.
+			// Scale along scaleCurve over spawnTime. For example, with spawnTime 1 and timer 0.25 the
+			// scale is scaleCurve at 0.25.
 			float percent = Mathf.Clamp01(timer / spawnTime);
-			transform.localScale = Vector3.Lerp(Vector3.zero, Vector3.one, percent);
+			transform.localScale = Vector3.one * scaleCurve.Evaluate(percent);
 		}
 		else
 		{
