@@ -35,7 +35,8 @@ public class ScreenFade : MonoBehaviour
         // frame.
         yield return new WaitForEndOfFrame();
         captureRect = new Rect(0, 0, Screen.width, Screen.height);
-        // A new texture is made on every grab and the old one is not destroyed.
+        // A new texture is made on every grab and the old one is destroyed.
+        Destroy(screenshot);
         screenshot = new Texture2D(Mathf.RoundToInt(captureRect.width), Mathf.RoundToInt(captureRect.height), TextureFormat.RGB24, false);
         screenshot.ReadPixels(captureRect, 0, 0, false);
         screenshot.Apply();
