@@ -63,10 +63,10 @@ public class ChangeMeshHelper : MonoBehaviour
             }
             else
             {
-                // The mesh and materials getters create per-instance copies, so the stored
-                // originals are those copies, not the shared assets.
-                originalMesh = meshFilter.mesh;
-                originalMaterials = GetComponent<Renderer>().materials;
+                // The shared getters make no per-instance copies, so the stored originals are the
+                // shared assets.
+                originalMesh = meshFilter.sharedMesh;
+                originalMaterials = GetComponent<Renderer>().sharedMaterials;
                 meshFilter.mesh = replaceMesh;
                 GetComponent<Renderer>().materials = replaceMaterials;
             }
