@@ -18,6 +18,9 @@ public class EffectFur : MonoBehaviour {
 	// Backups
 	private int[] backupTriangles;
 
+	// Body mesh built last, destroyed when the next one replaces it
+	private Mesh bodyMesh;
+
 	// Clothing vertexes references
 	private bool[] cutVertexCharacter;
 	private bool[] cutVertexFur;
@@ -123,6 +126,8 @@ public class EffectFur : MonoBehaviour {
 		// Update                                			
 		GetComponent<SkinnedMeshRenderer>().sharedMesh = mesh2;
 		GetComponent<SkinnedMeshRenderer>().quality = SkinQuality.Bone4;
+		Destroy(bodyMesh);
+		bodyMesh = mesh2;
 	}		
 
 	/// <summary>
@@ -158,6 +163,9 @@ public class EffectFur : MonoBehaviour {
 	/// </summary>
 	private void ClothingUpdate() {
 		// Destroy current
+		if(clothChild) {
+			Destroy(clothChildSkinnedMesh.sharedMesh);
+		}
 		Destroy(clothChild);
 
 		// Flag
@@ -360,6 +368,9 @@ public class EffectFur : MonoBehaviour {
 
 				// Combine pieces
 				clothChildSkinnedMesh.sharedMesh.CombineMeshes(combine);
+				for(int i=0; i<pieces; i++) {
+					Destroy(combine[i].mesh);
+				}
 
 				// Check number of vertices and notify user in errors
 				if(clothChildSkinnedMesh.sharedMesh.vertexCount > 65536){
@@ -382,15 +393,15 @@ public class EffectFur : MonoBehaviour {
 				}            			
 				clothChildSkinnedMesh.sharedMesh.boneWeights = weights;                 
 			}
-
-			//
-			// Reduce mesh in character
-			//
-			IndiceOptimizeCharacter();
-
-			// Reapply fur
-			FurUpdate();
 		}
+
+		//
+		// Reduce mesh in character
+		//
+		IndiceOptimizeCharacter();
+
+		// Reapply fur
+		FurUpdate();
 	}
 
 	/// <summary>
@@ -424,6 +435,7 @@ public class EffectFur : MonoBehaviour {
 	private void FurUpdate() {
 		// Destroy previous
 		Destroy(furChild);
+		Destroy(furMesh);
 
 		isMeshInit = true;
 
@@ -496,6 +508,9 @@ public class EffectFur : MonoBehaviour {
 			furChild.GetComponent<SkinnedMeshRenderer>().sharedMesh = new Mesh();
 			furChild.GetComponent<SkinnedMeshRenderer>().sharedMesh.name = "fur";
 			furChild.GetComponent<SkinnedMeshRenderer>().sharedMesh.CombineMeshes(combine);  
+			for (int i=0; i<shellsAmount; i++) {
+				Destroy(combine[i].mesh);
+			}
 
 			// Cache mesh
 			furMesh = furChild.GetComponent<SkinnedMeshRenderer>().sharedMesh;
@@ -524,6 +539,11 @@ public class EffectFur : MonoBehaviour {
 			if(vertexCount*shellsAmount>65536) {
 				Debug.Log("<UInt16>::max() --> To many vertices in [" + name + "], lower shell amount.");
 			}
+		}
+
+		// No shells, no fur mesh to optimize
+		if(shellsAmount == 0) {
+			return;
 		}
 
 		//

@@ -99,6 +99,13 @@ public class SceneComponentTests : SceneComponentTest
 		Assert.Equal(5 * 3, shells.triangles.Length); // of the trimmed body
 		Assert.Equal(0.2f, shells.colors[0].a, 3);
 		Assert.Equal(1f, shells.colors[19].a, 3);
+
+		// Emptying the clothing array takes the clothes off and gives the body and the fur back their triangles.
+		fur.clothingReference = new GameObject[0];
+		Engine.Step(Frame);
+		Assert.Null(model.transform.Find("__body_clothing"));
+		Assert.Equal(new[] { 0, 1, 2, 1, 3, 2 }, body.sharedMesh.triangles);
+		Assert.Equal(5 * 6, model.transform.Find("__body_fur").GetComponent<SkinnedMeshRenderer>().sharedMesh.triangles.Length);
 	}
 
 	[Fact]
@@ -135,9 +142,12 @@ public class SceneComponentTests : SceneComponentTest
 	public void DistantModelIsReplacedByACameraFacingImpostorAndRestoredCloseUp()
 	{
 		Camera camera = MainCamera(Vector3.zero);
-		GameObject tree = new GameObject("tree");
-		tree.transform.position = new Vector3(0, 0, 10);
+		// The tree stands in a forest scaled by 2, its model 1 unit (2 in the world) in front of it.
+		GameObject tree = Child("tree", new GameObject("forest"));
+		tree.transform.parent.localScale = 2 * Vector3.one;
+		tree.transform.localPosition = new Vector3(0, 0, 5);
 		GameObject model = Child("model", tree);
+		model.transform.localPosition = Vector3.forward;
 		Mesh box = new Mesh();
 		box.vertices = new[] { -Vector3.one, Vector3.one, Vector3.up };
 		box.triangles = new[] { 0, 1, 2 };
@@ -157,6 +167,8 @@ public class SceneComponentTests : SceneComponentTest
 		Assert.True(quad.activeSelf);
 		Assert.IsType<RenderTexture>(quad.GetComponent<MeshRenderer>().sharedMaterial.mainTexture);
 		Near(Vector3.forward, quad.transform.forward);
+		Near(new Vector3(0, 0, 12), quad.transform.position); // on the model's centre
+		Assert.InRange(quad.transform.lossyScale.x, 3.46f, 3.5f); // just over the bounding radius, 4 * sqrt(3) / 2
 
 		camera.transform.position = new Vector3(0, 0, 5);
 		Engine.Step(Frame);
