@@ -151,7 +151,7 @@ public class ElvinixDragger : InteractableObject
 
                 if(successSound != null)
                 {
-                    AudioSource.PlayClipAtPoint(successSound, Vector3.zero);
+                    AudioSource.PlayClipAtPoint(successSound, transform.position);
                 }
             }
             else if (isSnapLocked)
@@ -162,7 +162,7 @@ public class ElvinixDragger : InteractableObject
 
                 if (wrongSlotSound != null)
                 {
-                    AudioSource.PlayClipAtPoint(wrongSlotSound, Vector3.zero);
+                    AudioSource.PlayClipAtPoint(wrongSlotSound, transform.position);
                 }
             }
             else
