@@ -64,7 +64,7 @@ public class ElvinixControl : MonoBehaviour
 	{
 		get
 		{
-			return (char)((int)'A' + (int)elvinixType);
+			return (char)('A' + (int)elvinixType);
 		}
 	}
 	

@@ -83,9 +83,9 @@ public static class ElvinixSystem
                     distance = Mathf.Max(distance - maxDistanceScore, 0.5f);
 
                     RaycastHit raycastHit;
-                    // isOccluded is true when the shortened ray hits nothing on the Default layer,
+                    // hasClearView is true when the shortened ray hits nothing on the Default layer,
                     // so a clear line of sight is what earns the 100 points.
-                    bool isOccluded = !Physics.Raycast(cameraPosition, cameraRay, out raycastHit, distance, defaultLayerMask);
+                    bool hasClearView = !Physics.Raycast(cameraPosition, cameraRay, out raycastHit, distance, defaultLayerMask);
 
                     bool isVisible = GeometryUtility.TestPlanesAABB(planes, bounds);
 
@@ -95,7 +95,7 @@ public static class ElvinixSystem
 
                     float choiceValue = 0.0f;
 
-                    if (isOccluded)
+                    if (hasClearView)
                         choiceValue += 100.0f;
 
                     if (isVisible)
@@ -390,7 +390,7 @@ public static class ElvinixSystem
 
         // Only stop pinging letter if there are other letters need collecting...
 
-        char userLetter = (char)((int)elvinixType + 65);
+        char userLetter = (char)((int)elvinixType + 'A');
 
         // Stops pinging only the first still-pinged slot of this letter, leaving the other copies
         // pinging until they too are spawned.
@@ -1422,12 +1422,11 @@ public static class ElvinixSystem
                     letters[letterIndex++] = '*';
 
                 string digraphKey = new String(letters, 0, letterIndex);
-                Sprite sprite2;
+                Sprite digraphSprite;
                 AudioClip audioClip;
-                if (elvinixDB.GetDigraph(digraphKey, out sprite2, out audioClip))
+                if (elvinixDB.GetDigraph(digraphKey, out digraphSprite, out audioClip))
                 {
-                    int[] indices2 = indices.ToArray();
-                    BroadcastChannel(ChannelFinishDigraphMessage, indices2, sprite2, audioClip);
+                    BroadcastChannel(ChannelFinishDigraphMessage, indices.ToArray(), digraphSprite, audioClip);
                 }
                 else Debug.LogError("Unable to find defined digraph: " + digraphKey);
             }
