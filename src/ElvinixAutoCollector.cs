@@ -110,8 +110,8 @@ public class ElvinixAutoCollector : ElvinixStateBehaviour
                 }
                 else
                 {
-                    Quaternion towardsCameraRot = Quaternion.LookRotation(-towardsCameraDir);
-                    GetComponent<Rigidbody>().MoveRotation(towardsCameraRot);
+                    Quaternion awayFromCameraRot = Quaternion.LookRotation(-towardsCameraDir);
+                    GetComponent<Rigidbody>().MoveRotation(awayFromCameraRot);
                 }
             }
             else

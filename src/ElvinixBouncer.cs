@@ -75,15 +75,15 @@ public class ElvinixBouncer : ElvinixStateBehaviour
 			if(viewportPos.x < 0.0f || viewportPos.x > 1.0f)
 			{
 				float velNormal = Vector3.Dot(GetComponent<Rigidbody>().velocity, mainCamera.transform.forward);
-				float velTangetX = Vector3.Dot(GetComponent<Rigidbody>().velocity, mainCamera.transform.right);
+				float velTangentX = Vector3.Dot(GetComponent<Rigidbody>().velocity, mainCamera.transform.right);
 				float velTangentY = Vector3.Dot(GetComponent<Rigidbody>().velocity, mainCamera.transform.up);
 				
-				if(Mathf.Sign(viewportPos.x) == Mathf.Sign(velTangetX))
+				if(Mathf.Sign(viewportPos.x) == Mathf.Sign(velTangentX))
 				{
-					velTangetX *= -viewportSideReflect;
+					velTangentX *= -viewportSideReflect;
 				}
 				
-				GetComponent<Rigidbody>().velocity = mainCamera.transform.rotation * new Vector3(velTangetX, velTangentY, velNormal);
+				GetComponent<Rigidbody>().velocity = mainCamera.transform.rotation * new Vector3(velTangentX, velTangentY, velNormal);
 			}
 			
 			if(viewportPos.y < 0.0f || viewportPos.y > 1.0f)

@@ -29,7 +29,7 @@ public class ElvinixDragger : InteractableObject
     ElvinixScaler elvinixScaler;
     Transform childTransform;
 
-    bool isIteracting = false;
+    bool isInteracting = false;
     bool isDragged = false;
     float dragTimer = 0;
 
@@ -68,21 +68,21 @@ public class ElvinixDragger : InteractableObject
     {
         if (isDragged)
         {
-            Ray mousePos = Camera.main.ScreenPointToRay(Input.mousePosition);
-            Vector3 mouseNavigated = mousePos.GetPoint(distFromScreen);
+            Ray mouseRay = Camera.main.ScreenPointToRay(Input.mousePosition);
+            Vector3 mousePoint = mouseRay.GetPoint(distFromScreen);
 
             dragTimer += Time.deltaTime;
             if (dragTimer >= timeToScreen)
             {
                 elvinixScaler.SetScaleAtScreen(1);
-                GetComponent<Rigidbody>().MovePosition(mouseNavigated);
+                GetComponent<Rigidbody>().MovePosition(mousePoint);
             }
             else
             {
                 // Example: with timeToScreen 0.3 and dragTimer 0.15, t is 0.5, so the creature
                 // sits halfway between its start and the cursor, at half-interpolated scale.
                 float t = dragTimer / timeToScreen;
-                Vector3 adjustPosition = Vector3.Lerp(startDragPosition, mouseNavigated, t);
+                Vector3 adjustPosition = Vector3.Lerp(startDragPosition, mousePoint, t);
                 elvinixScaler.SetScaleAtScreen(t);
                 GetComponent<Rigidbody>().MovePosition(adjustPosition);
             }
@@ -95,7 +95,7 @@ public class ElvinixDragger : InteractableObject
     /// </summary>
     private void FixedUpdate()
     {
-        if (isDragged || isIteracting)
+        if (isDragged || isInteracting)
         {
             GetComponent<Rigidbody>().velocity = Vector3.zero;
             GetComponent<Rigidbody>().angularVelocity = Vector3.zero;
@@ -109,7 +109,7 @@ public class ElvinixDragger : InteractableObject
         if (elvinixControl.ElvinixState == ElvinixStates.Despawning || elvinixControl.ElvinixState == ElvinixStates.Collecting)
             return false;
 
-        isIteracting = true;
+        isInteracting = true;
 
         startDragPosition = transform.position;
 
@@ -134,7 +134,7 @@ public class ElvinixDragger : InteractableObject
 
     public override void OnEndInteraction(bool tapped, Vector3 interactPos)
     {
-        isIteracting = false;
+        isInteracting = false;
 
         if (isDragged)
         {

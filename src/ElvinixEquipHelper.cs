@@ -24,24 +24,24 @@ public class ElvinixEquipHelper : MonoBehaviour
 		{
 			// An empty slotName attaches to the root, and a slot that can't be found logs a
 			// warning and falls back to the root.
-			Transform transform = string.IsNullOrEmpty(equip.slotName) ? this.elvinix.transform : this.elvinix.transform.Search(equip.slotName);
-			if (transform == null)
+			Transform slot = string.IsNullOrEmpty(equip.slotName) ? this.elvinix.transform : this.elvinix.transform.Search(equip.slotName);
+			if (slot == null)
 			{
 				Debug.LogWarning("Unable to find the slotname [" + equip.slotName + "] on this elvinix.", this);
-				transform = this.elvinix.transform;
+				slot = this.elvinix.transform;
 			}
-			GameObject gameObject = UnityEngine.Object.Instantiate<GameObject>(equip.prefab);
+			GameObject item = UnityEngine.Object.Instantiate<GameObject>(equip.prefab);
 			// The prefab's local pose is captured before parenting and reapplied after. This keeps
 			// its authored local transform under the slot, shifted by localOffset.
-			Vector3 a = gameObject.transform.localPosition + equip.localOffset;
-			Quaternion localRotation = gameObject.transform.localRotation;
-			Vector3 localScale = gameObject.transform.localScale;
-			gameObject.transform.parent = transform;
-			gameObject.transform.localPosition = a;
-			gameObject.transform.localRotation = localRotation;
-			gameObject.transform.localScale = localScale;
-			this.spawnedObjects.Add(gameObject);
-			return gameObject;
+			Vector3 localPosition = item.transform.localPosition + equip.localOffset;
+			Quaternion localRotation = item.transform.localRotation;
+			Vector3 localScale = item.transform.localScale;
+			item.transform.parent = slot;
+			item.transform.localPosition = localPosition;
+			item.transform.localRotation = localRotation;
+			item.transform.localScale = localScale;
+			this.spawnedObjects.Add(item);
+			return item;
 		}
 		return null;
 	}

@@ -116,15 +116,15 @@ public class ElvinixResetor : ElvinixStateBehaviour
         if (targetDistance > desiredDistance)
         {
             // Brake by distance
-            float brakeDistance = Mathf.Clamp(targetDistance / brakeForce, 0.1f, maxSpeed);
+            float brakeSpeed = Mathf.Clamp(targetDistance / brakeForce, 0.1f, maxSpeed);
 
             // Move towards next pos
             Vector3 accelerateVelocity = GetComponent<Rigidbody>().velocity + diffNorm * acceleration * Time.fixedDeltaTime;
 
             float accelerateVelocityNorm = accelerateVelocity.magnitude;
-            if (accelerateVelocityNorm > brakeDistance)
+            if (accelerateVelocityNorm > brakeSpeed)
             {
-                accelerateVelocity = (accelerateVelocity / accelerateVelocityNorm) * brakeDistance;
+                accelerateVelocity = (accelerateVelocity / accelerateVelocityNorm) * brakeSpeed;
             }
 
             GetComponent<Rigidbody>().velocity = accelerateVelocity;

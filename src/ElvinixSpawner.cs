@@ -170,16 +170,16 @@ public class ElvinixSpawner : InteractableObject
             DestroyScaleDown destroyScaleDown = elvinixGO.GetComponent<DestroyScaleDown>();
             destroyScaleDown.SetScaleDownTransform(childGO.transform);
 
-            Movement.Components.GroundMover rigidMover = elvinixGO.GetComponent<Movement.Components.GroundMover>();
+            Movement.Components.GroundMover groundMover = elvinixGO.GetComponent<Movement.Components.GroundMover>();
             // Only creatures that move on the ground use the ground mover; flying creatures have
             // it switched off.
             if (movingOnGround)
             {
-                rigidMover.enabled = true;
+                groundMover.enabled = true;
             }
             else
             {
-                rigidMover.enabled = false;
+                groundMover.enabled = false;
             }
         }
     }
