@@ -55,7 +55,6 @@ public class BabyTurtle : MonoBehaviour
 		Vector2 randPos = Random.insideUnitCircle;
 		Vector3 offset = new Vector3(randPos.x, 0, randPos.y);
 		// The target is a random point within movementRange on the horizontal plane.
-		Vector3 targetCenter = transform.position + (offset * movementRange);
-		return targetCenter;
+		return transform.position + (offset * movementRange);
     }
 }

@@ -44,10 +44,10 @@ public class TouchSequencer : MonoBehaviour {
 		if (instance == null) {
 			// The hidden, persistent object is created on first registration and survives scene
 			// loads.
-			GameObject obj = new GameObject("_TouchSequencer", typeof(TouchSequencer));
-			obj.hideFlags = HideFlags.HideAndDontSave;
-			GameObject.DontDestroyOnLoad(obj);
-			instance = obj.GetComponent<TouchSequencer>();
+			GameObject sequencerObject = new GameObject("_TouchSequencer", typeof(TouchSequencer));
+			sequencerObject.hideFlags = HideFlags.HideAndDontSave;
+			GameObject.DontDestroyOnLoad(sequencerObject);
+			instance = sequencerObject.GetComponent<TouchSequencer>();
 		}
 	}
 

@@ -111,10 +111,10 @@ public class WordDatabase : ScriptableObject {
 			int keywordIndex = entry.keywordIndex;
 			// Words are split on spaces with empty entries dropped, so double spaces do not shift
 			// keywordIndex.
-			string[] ws = entry.text.Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+			string[] words = entry.text.Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
 
-			if (keywordIndex < ws.Length) {	
-				word = ws[keywordIndex];
+			if (keywordIndex < words.Length) {	
+				word = words[keywordIndex];
 				promptAudio = entry.promptAudio;
 
 				int wordLength = GetWordLength(word);
