@@ -41,17 +41,17 @@ public class TrainMovementInterpolation : MonoBehaviour
 	/// <summary>
 	/// called to start movement
 	/// </summary>
-	/// <param name='xtaget'>
-	/// Xtaget.
+	/// <param name='xTarget'>
+	/// X target.
 	/// </param>
 	/// <param name='time'>
 	/// Time.
 	/// </param>
-	public void startMoveTrain(float xtaget, float time, bool ease)
+	public void startMoveTrain(float xTarget, float time, bool ease)
 	{
 		factor = 0.0f;
 		startPos = gameObject.transform.localPosition.x;
-		targetPos = xtaget;
+		targetPos = xTarget;
 		easing = ease;
 		movementTime = time;
 		IsMoving = true;
