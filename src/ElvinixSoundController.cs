@@ -20,11 +20,11 @@ public class ElvinixSoundController : MonoBehaviour
 
     private bool isReplacing;
     private float replaceTimer;
-    private float replaceDelay;
+    private float replaceDuration;
     private float replaceStartVolume;
-    private AudioClip replacedClip;
+    private AudioClip targetClip;
     private bool replaceLoop;
-    private bool replacedClipStarted;
+    private bool targetClipStarted;
 
     private void Awake()
     {
@@ -38,23 +38,23 @@ public class ElvinixSoundController : MonoBehaviour
             replaceTimer += Time.deltaTime;
 
             // Example: a 0.5 s transition gives 0.25 s of fade-out followed by 0.25 s of fade-in.
-            float fadeTime = replaceDelay * 0.5f;
+            float fadeTime = replaceDuration * 0.5f;
 
             if (replaceTimer < fadeTime)
             {
                 float t = replaceTimer / fadeTime;
                 soundGroup.Volume = Mathf.Lerp(replaceStartVolume, 0, t);
             }
-            else if (replaceTimer < replaceDelay)
+            else if (replaceTimer < replaceDuration)
             {
-                if (replacedClip != null)
+                if (targetClip != null)
                 {
                     float t = (replaceTimer - fadeTime) / fadeTime;
                     // The clip is assigned and started on the first frame of the fade-in half only.
-                    if (!replacedClipStarted)
+                    if (!targetClipStarted)
                     {
-                        replacedClipStarted = true;
-                        GetComponent<AudioSource>().clip = replacedClip;
+                        targetClipStarted = true;
+                        GetComponent<AudioSource>().clip = targetClip;
                         GetComponent<AudioSource>().loop = replaceLoop;
                         GetComponent<AudioSource>().Play();
                     }
@@ -79,7 +79,7 @@ public class ElvinixSoundController : MonoBehaviour
                 // Snaps to full volume in case the last frame jumped past the end of the fade-in
                 // half.
                 isReplacing = false;
-                GetComponent<AudioSource>().clip = replacedClip;
+                GetComponent<AudioSource>().clip = targetClip;
                 GetComponent<AudioSource>().loop = replaceLoop;
                 soundGroup.Volume = maxLoopSoundVolume;
             }
@@ -141,7 +141,7 @@ public class ElvinixSoundController : MonoBehaviour
     {
         // A transition to the same clip that is already running is kept, so callers that ask
         // every frame do not restart it.
-        if (isReplacing && audioClip == replacedClip)
+        if (isReplacing && audioClip == targetClip)
         {
             return;
         }
@@ -149,11 +149,11 @@ public class ElvinixSoundController : MonoBehaviour
         // When nothing is playing there is nothing to fade out, so the timer starts at the
         // midpoint and goes straight to the fade-in half.
         replaceTimer = !GetComponent<AudioSource>().isPlaying ? transitionTime * 0.5f : 0;
-        replaceDelay = transitionTime;
+        replaceDuration = transitionTime;
         replaceStartVolume = soundGroup.Volume;
-        replacedClip = audioClip;
+        targetClip = audioClip;
         replaceLoop = looping;
-        replacedClipStarted = false;
+        targetClipStarted = false;
     }
 
     private void KeepVolumeMax()
