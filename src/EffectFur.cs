@@ -111,23 +111,23 @@ public class EffectFur : MonoBehaviour {
 	private void IndiceOptimizeCharacter() {
 		// Create mesh
 		Mesh mesh = GetComponent<SkinnedMeshRenderer>().sharedMesh;
-		Mesh mesh2 = new Mesh();
-		mesh2.vertices = mesh.vertices;
-		mesh2.triangles = backupTriangles;
-		mesh2.uv = mesh.uv;
-		mesh2.normals = mesh.normals;
-		mesh2.bindposes = mesh.bindposes;
-		mesh2.boneWeights = mesh.boneWeights;
-		mesh2.name = "body";
+		Mesh trimmedMesh = new Mesh();
+		trimmedMesh.vertices = mesh.vertices;
+		trimmedMesh.triangles = backupTriangles;
+		trimmedMesh.uv = mesh.uv;
+		trimmedMesh.normals = mesh.normals;
+		trimmedMesh.bindposes = mesh.bindposes;
+		trimmedMesh.boneWeights = mesh.boneWeights;
+		trimmedMesh.name = "body";
 
 		// Remove triangles
-		mesh2.triangles = IndiceRemoveTriangles(mesh2.triangles);
+		trimmedMesh.triangles = IndiceRemoveTriangles(trimmedMesh.triangles);
 
 		// Update                                			
-		GetComponent<SkinnedMeshRenderer>().sharedMesh = mesh2;
+		GetComponent<SkinnedMeshRenderer>().sharedMesh = trimmedMesh;
 		GetComponent<SkinnedMeshRenderer>().quality = SkinQuality.Bone4;
 		Destroy(bodyMesh);
-		bodyMesh = mesh2;
+		bodyMesh = trimmedMesh;
 	}		
 
 	/// <summary>
@@ -244,22 +244,22 @@ public class EffectFur : MonoBehaviour {
 				//
 				// UV map cutting
 				//	
-				Texture2D texture2D = null;
+				Texture2D subtractMap = null;
 				if(target.GetComponent<EffectCloth>() != null) {
 					if(target.GetComponent<EffectCloth>().indicesSubtractMap != null) {
 						// Texture encapsulated in EffectCloth script
-						texture2D = (Texture2D)target.GetComponent<EffectCloth>().indicesSubtractMap;
+						subtractMap = (Texture2D)target.GetComponent<EffectCloth>().indicesSubtractMap;
 
 						// Get UV map
 						Vector2[] uvmap = GetComponent<SkinnedMeshRenderer>().sharedMesh.uv;
 
 						// Cut UV
 						for(int j=0; j<cutVertexCharacter.Length; j++) {
-							if(texture2D) {
+							if(subtractMap) {
 								// A body vertex is cut where the mask's blue channel samples to
 								// exactly 0 at that vertex's UV; masks from several pieces
 								// accumulate.
-								if(texture2D.GetPixelBilinear(uvmap[j].x, uvmap[j].y).b == 0f) {
+								if(subtractMap.GetPixelBilinear(uvmap[j].x, uvmap[j].y).b == 0f) {
 									cutVertexCharacter[j] = true;
 								}								
 							}
@@ -474,11 +474,11 @@ public class EffectFur : MonoBehaviour {
 			Matrix4x4[] bindposes = mesh.bindposes;
 
 			for (int i=0; i<shellsAmount; i++) {
-				Mesh mesh2 = new Mesh();
-				mesh2.vertices = vertices;
-				mesh2.triangles = triangles;
-				mesh2.uv = uv;
-				mesh2.normals = normals;
+				Mesh shellMesh = new Mesh();
+				shellMesh.vertices = vertices;
+				shellMesh.triangles = triangles;
+				shellMesh.uv = uv;
+				shellMesh.normals = normals;
 
 				for (int j = 0; j < vertexCount; j++) {
 					Color col = Color.white;
@@ -497,11 +497,11 @@ public class EffectFur : MonoBehaviour {
 					colors[j] = new Color(col.r,col.g,col.b,alpha);
 				}
 
-				mesh2.colors = colors;
-				mesh2.boneWeights = weights;
-				mesh2.bindposes = bindposes;
+				shellMesh.colors = colors;
+				shellMesh.boneWeights = weights;
+				shellMesh.bindposes = bindposes;
 
-				combine[i].mesh = mesh2;
+				combine[i].mesh = shellMesh;
 				combine[i].transform=zeroMatrix;
 			}
 

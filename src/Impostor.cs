@@ -152,11 +152,11 @@ public class Impostor : MonoBehaviour
                 {
                     // Relative distance change, scaled by 0.01 so distance alone rarely forces a
                     // re-render; e.g. moving from 100 to 110 gives 0.001.
-                    float ud = 0.01f * (Mathf.Abs(camToObjectDistance - lastDistance) / lastDistance);
+                    float distanceError = 0.01f * (Mathf.Abs(camToObjectDistance - lastDistance) / lastDistance);
                     // Angular error is 0 when the view direction is unchanged and grows towards 1
                     // as it turns 90 degrees, and 2 as it turns right round.
-                    float ad = 1f - Vector3.Dot(lastDirection, camToObject);
-                    float errorRate = Mathf.Max(ad, ud);
+                    float angleError = 1f - Vector3.Dot(lastDirection, camToObject);
+                    float errorRate = Mathf.Max(angleError, distanceError);
 
                     if (errorRate >= maximumAllowedImpostorError)
                     {
@@ -440,11 +440,11 @@ public class Impostor : MonoBehaviour
     void RenderImpostor()
     {
         // Gap between the camera and the near surface of the bounding sphere.
-        float dir = lastDistance - boundingRadius;
-        float lhs = Mathf.Sqrt(dir * dir + 2f * dir * boundingRadius);
+        float surfaceDistance = lastDistance - boundingRadius;
+        float lhs = Mathf.Sqrt(surfaceDistance * surfaceDistance + 2f * surfaceDistance * boundingRadius);
         float cosAlpha = lhs / lastDistance;
-        float sinAlpha = dir / cosAlpha;
-        float halfHeight = Mathf.Sqrt(sinAlpha * sinAlpha - dir * dir);
+        float sinAlpha = surfaceDistance / cosAlpha;
+        float halfHeight = Mathf.Sqrt(sinAlpha * sinAlpha - surfaceDistance * surfaceDistance);
 
         float lhsBill = lastDistance / cosAlpha;
         // Half-size of the quad at the sphere centre that covers the sphere's silhouette.
