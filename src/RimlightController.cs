@@ -19,8 +19,7 @@ public class RimlightController : MonoBehaviour {
 	    // Stops touching the global once the colour reaches the target exactly.
 	    if(currentColor != targetColor)
         {
-            Color slowColor = TimeLerpColor(currentColor, targetColor);
-            currentColor = slowColor;
+            currentColor = TimeLerpColor(currentColor, targetColor);
             Shader.SetGlobalColor(shaderPropertyName, currentColor);
         }
 	}
@@ -32,19 +31,14 @@ public class RimlightController : MonoBehaviour {
 
     public Color TimeLerpColor(Color oldColor, Color newColor)
     {
-        Color resultingColor;
-
         Vector4 targetVector4 = newColor;
-        Vector4 resultingVector4 = oldColor;
+        Vector4 oldVector4 = oldColor;
 
         float dt = Time.deltaTime;
 
         // Moves at most 1 unit per second in RGBA space; e.g. white to black takes about 1.7
         // seconds.
-        resultingVector4 = Vector4.MoveTowards(resultingVector4, targetVector4, dt);
-        resultingColor = resultingVector4;
-
-        return resultingColor;
+        return Vector4.MoveTowards(oldVector4, targetVector4, dt);
 
     }
 }

@@ -96,8 +96,7 @@ public class WorldColor : MonoBehaviour {
 
         if (currentSkyColor != skyColor)
         {
-          Color temp =   TimeLerpColor(currentSkyColor, skyColor);
-            currentSkyColor = temp;
+            currentSkyColor = TimeLerpColor(currentSkyColor, skyColor);
            
             if (groundRenderer != null)
             {
@@ -114,8 +113,7 @@ public class WorldColor : MonoBehaviour {
 
         if (currentGroundColor != groundColor)
         {
-            Color tempG = TimeLerpColor(currentGroundColor, groundColor);
-            currentGroundColor = tempG;
+            currentGroundColor = TimeLerpColor(currentGroundColor, groundColor);
             if (groundRenderer != null)
             {
                 groundRenderer.material.SetColor("_VisibleAreaColor", currentGroundColor);
@@ -170,9 +168,7 @@ public class WorldColor : MonoBehaviour {
     {
         Vector4 ToVector4 = newColor;
         Vector4 FromVector4 = oldColor;
-        Vector4 NewTemp = Vector4.MoveTowards(FromVector4, ToVector4, Time.deltaTime);
-
-        return NewTemp;
+        return Vector4.MoveTowards(FromVector4, ToVector4, Time.deltaTime);
     }
 
    void OnGUI ()
