@@ -18,7 +18,7 @@ public class ScreenFade : MonoBehaviour
         get { return isFadeInit; }
     }
     float fade_amount = 0f;
-    float fade_time = 0.5f;
+    float fade_speed = 0.5f;
     float fadeLength = 1.0f; // 1 second default
     public float FadeLength
     {
@@ -58,7 +58,7 @@ public class ScreenFade : MonoBehaviour
                 lvlNameLast = lvlName;
                 isFadeStart = false;
                 isFading = true;
-                fade_time = 0.7f;
+                fade_speed = 0.7f;
                 fade_amount = 1f;
             }
         }
@@ -66,7 +66,7 @@ public class ScreenFade : MonoBehaviour
         {
             // Alpha falls at 0.7 per second, so the fade takes about 1.43 s. FadeLength is not
             // used here.
-            fade_amount -= Time.deltaTime * fade_time;//increase brightness fixed speed
+            fade_amount -= Time.deltaTime * fade_speed;//increase brightness fixed speed
             if (fade_amount <= 0f)
             {
                 fade_amount = 0f;
