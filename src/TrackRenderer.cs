@@ -137,9 +137,9 @@ public class TrackRenderer : MonoBehaviour {
 		// Bridging triangles to the previous quad are added only once more than one quad exists.
 		bool hasPrevious = meshVertexCount > 2;
 		int prevTail = currentMeshVertexTail;
-		int[] newIndices = new int[4];
+		int[] newIndices = new int[TrackSegmentCount];
 
-		for (int i = 0; i < 4; i++) {
+		for (int i = 0; i < TrackSegmentCount; i++) {
 			newIndices[i] = currentMeshVertexTail;
 			vertices[currentMeshVertexTail] = segmentVertices[i].position;
 			uv[currentMeshVertexTail] = segmentVertices[i].texcoord;
@@ -149,7 +149,7 @@ public class TrackRenderer : MonoBehaviour {
 			currentMeshVertexTail = (currentMeshVertexTail + 1) % MeshMaximumVertexCount;
 		}
 
-		meshVertexCount += 4;
+		meshVertexCount += TrackSegmentCount;
 		// The count stops at capacity, since after wrapping old slots are reused rather than
 		// added.
 		meshVertexCount = Mathf.Clamp(meshVertexCount, 0, MeshMaximumVertexCount);
