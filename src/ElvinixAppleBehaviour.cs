@@ -124,12 +124,12 @@ public class ElvinixAppleBehaviour : ElvinixBehaviour
         {
             if (dizzyRotating)
             {
-                Quaternion q1 = Quaternion.LookRotation(Camera.main.transform.position - me.transform.position);
+                Quaternion faceCamera = Quaternion.LookRotation(Camera.main.transform.position - me.transform.position);
                 // Slow, unequal sine and cosine rates keep the facing direction wandering around
                 // the camera without ever settling.
-                Vector3 vec = new Vector3(Mathf.Cos(timer * 0.8f) * 0.5f, Mathf.Sin(timer * 1.1f) * 0.7f, 1);
-                Vector3 v   = q1 * vec;
-                targetRotation = Quaternion.LookRotation(v);
+                Vector3 wobble = new Vector3(Mathf.Cos(timer * 0.8f) * 0.5f, Mathf.Sin(timer * 1.1f) * 0.7f, 1);
+                Vector3 lookDirection = faceCamera * wobble;
+                targetRotation = Quaternion.LookRotation(lookDirection);
             }
 
             if (Quaternion.Angle(me.transform.rotation, targetRotation) > 1)
@@ -142,7 +142,6 @@ public class ElvinixAppleBehaviour : ElvinixBehaviour
             // Inside 0.2 units the creature is not pulled back, so a small drift stays.
             if (Vector3.Distance(me.transform.position, targetPosition) >= 0.2f)
             {
-                    Vector3 vel = targetPosition - me.transform.position;
                     Vector3 targetPos = Vector3.SmoothDamp(rigidbody.position, targetPosition, ref smoothVel, regainPositionTime);
                     // Velocity is cleared so the push from the hit does not fight the smoothed
                     // pull back to the hover point.
@@ -224,7 +223,7 @@ public class ElvinixAppleBehaviour : ElvinixBehaviour
     private GameObject SpawnBall(Vector3 target, GameObject prefab)
     {
         Vector3 spawnPos = GetBallSpawnPosition();
-        GameObject ballObj = (GameObject)Instantiate(prefab, spawnPos, Quaternion.identity);
+        GameObject ballObj = Instantiate(prefab, spawnPos, Quaternion.identity);
 
         if (ballObj.GetComponent<Rigidbody>() != null)
         {
@@ -281,11 +280,7 @@ public class ElvinixAppleBehaviour : ElvinixBehaviour
         // The range the flat-ground formula below needs for a target at height y: x * x / (x - y / tan).
         xSave *= xSave / (xSave - ySave / slope);
 
-        float initialVelocity = Mathf.Sqrt((xSave * g)/Mathf.Sin(2 * rad));
-
-
-
-        return initialVelocity;
+        return Mathf.Sqrt((xSave * g)/Mathf.Sin(2 * rad));
     }
 
     /// <summary>
@@ -331,7 +326,6 @@ public class ElvinixAppleBehaviour : ElvinixBehaviour
         float xOffset = UnityEngine.Random.Range(-2.0f, 2.0f);
         float yOffset = UnityEngine.Random.Range(-2.0f, 2.0f);
         Vector3 rndOffset = (cam.transform.right * xOffset) + (cam.transform.up * yOffset);
-        Vector3 ballSpawnPos = zero2DPos + rndOffset;
-        return ballSpawnPos;
+        return zero2DPos + rndOffset;
     }
 }

@@ -68,7 +68,7 @@ public class ElvinixBiteBehaviour : ElvinixHuntBehaviour
 
             // The prefab's own local position, rotation and scale are stored first and put back
             // after parenting, so it keeps its authored offset from the bone.
-            GameObject go       = (GameObject)Instantiate(spawnPrefab);
+            GameObject go       = Instantiate(spawnPrefab);
             Vector3    position = go.transform.localPosition;
             Quaternion rot      = go.transform.localRotation;
             Vector3    scale    = go.transform.localScale;

@@ -218,7 +218,7 @@ public class ElvinixBiteOnGroundBehaviour : ElvinixHuntOnGroundBehaviour
                 t = transform;
             }
 
-            GameObject go       = (GameObject)Instantiate(spawnPrefab);
+            GameObject go       = Instantiate(spawnPrefab);
             Vector3    position = go.transform.localPosition;
             Quaternion rot      = go.transform.localRotation;
             Vector3    scale    = go.transform.localScale;
@@ -236,7 +236,7 @@ public class ElvinixBiteOnGroundBehaviour : ElvinixHuntOnGroundBehaviour
 
             if (t != null)
             {
-                GameObject go = (GameObject)Instantiate(particleEffectPrefab);
+                GameObject go = Instantiate(particleEffectPrefab);
                 go.transform.position = t.position;
             }
         }

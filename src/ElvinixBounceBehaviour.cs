@@ -91,7 +91,7 @@ public class ElvinixBounceBehaviour : ElvinixBehaviour
 		this.timer = 0f;
 		// Each jump gets an equal slice of activeTime; for example, 6 s over 6 jumps gives 1 s per
 		// jump.
-		this.timePerJump = activeTime / (float)this.jumpCount;
+		this.timePerJump = activeTime / this.jumpCount;
 		this.colliderRadius = 0f;
 		this.colliderOffset = 0f;
 		this.sphereCollider = (me.GetComponent<Collider>() as SphereCollider);
@@ -108,10 +108,10 @@ public class ElvinixBounceBehaviour : ElvinixBehaviour
 				this.colliderOffset -= this.colliderCenter.y;
 			}
 		}
-		float num = Vector3.Distance(me.transform.position, other.transform.position);
+		float distance = Vector3.Distance(me.transform.position, other.transform.position);
 		// The starting distance is split evenly; for example, 12 units over 6 jumps gives 2 units
 		// per jump.
-		this.distancePerJump = num / (float)this.jumpCount;
+		this.distancePerJump = distance / this.jumpCount;
 		this.alreadyCollided = false;
 		// Slot i holds the start point of jump i, and slot 0 is where the elvinix begins.
 		this.lastJumpTarget = new Vector3[this.jumpCount];
@@ -181,43 +181,43 @@ public class ElvinixBounceBehaviour : ElvinixBehaviour
 	{
 		this.timer += dt;
 		// Index of the current jump; for example, timer 2.5 s at 1 s per jump gives jump 2.
-		int num = Mathf.FloorToInt(this.timer / this.timePerJump);
-		if (num > this.lastJumpIndex)
+		int jumpIndex = Mathf.FloorToInt(this.timer / this.timePerJump);
+		if (jumpIndex > this.lastJumpIndex)
 		{
-			this.lastJumpIndex = num;
+			this.lastJumpIndex = jumpIndex;
 			// One upward kick each time a new jump begins.
 			this.me.FakeCollision(null, new Vector3(0f, 15f, 0f));
 		}
-		// Stops once every jump is done, before num can index past lastJumpTarget.
-		if (num >= this.jumpCount)
+		// Stops once every jump is done, before jumpIndex can index past lastJumpTarget.
+		if (jumpIndex >= this.jumpCount)
 		{
 			this.Abort();
 			return;
 		}
-		bool flag = num >= this.hitJumpIndex && num < this.hitJumpIndex + this.hitCount;
-		Vector3 vector2;
-		Vector3 vector;
-		if (num < this.hitJumpIndex + this.hitCount)
+		bool landsOnOther = jumpIndex >= this.hitJumpIndex && jumpIndex < this.hitJumpIndex + this.hitCount;
+		Vector3 jumpTarget;
+		Vector3 jumpDirection;
+		if (jumpIndex < this.hitJumpIndex + this.hitCount)
 		{
-			Vector3 vector3 = this.other.transform.position - this.me.transform.position;
-			vector3.y = 0f;
-			vector3.Normalize();
-			if (num < this.hitJumpIndex)
+			Vector3 toOther = this.other.transform.position - this.me.transform.position;
+			toOther.y = 0f;
+			toOther.Normalize();
+			if (jumpIndex < this.hitJumpIndex)
 			{
 				// Approach jumps aim at points short of the other. With hitJumpIndex 2 and 2 units
 				// per jump, jump 0 aims 4 units short and jump 1 aims 2 units short.
-				vector2 = this.other.transform.position - vector3 * this.distancePerJump * (float)(this.hitJumpIndex - num);
-				vector = vector3;
+				jumpTarget = this.other.transform.position - toOther * this.distancePerJump * (this.hitJumpIndex - jumpIndex);
+				jumpDirection = toOther;
 			}
 			else if (!this.alreadyCollided)
 			{
-				vector2 = this.other.transform.position;
-				vector = vector3;
+				jumpTarget = this.other.transform.position;
+				jumpDirection = toOther;
 			}
 			else
 			{
-				vector2 = this.lastJumpPosition;
-				vector = this.lastJumpDirection;
+				jumpTarget = this.lastJumpPosition;
+				jumpDirection = this.lastJumpDirection;
 			}
 		}
 		else
@@ -230,43 +230,43 @@ public class ElvinixBounceBehaviour : ElvinixBehaviour
 			}
 			// Later jumps continue along the hit direction. With hitJumpIndex 2 and hitCount 3,
 			// jump 5 lands one distancePerJump past the hit point.
-			vector2 = this.lastJumpPosition + this.lastJumpDirection * this.distancePerJump * (float)(num - (this.hitJumpIndex + this.hitCount - 1));
-			vector = this.lastJumpDirection;
+			jumpTarget = this.lastJumpPosition + this.lastJumpDirection * this.distancePerJump * (jumpIndex - (this.hitJumpIndex + this.hitCount - 1));
+			jumpDirection = this.lastJumpDirection;
 		}
 		RaycastHit raycastHit;
 		// The ray runs from half raycastDistance above the target to half below it, snapping the
 		// landing to jumpLayers. On a miss the target is kept unchanged.
-		if (Physics.Raycast(vector2 + new Vector3(0f, this.raycastDistance * 0.5f, 0f), Vector3.down, out raycastHit, this.raycastDistance, (int)this.jumpLayers))
+		if (Physics.Raycast(jumpTarget + new Vector3(0f, this.raycastDistance * 0.5f, 0f), Vector3.down, out raycastHit, this.raycastDistance, this.jumpLayers))
 		{
-			vector2 = raycastHit.point + new Vector3(0f, this.colliderOffset, 0f);
-			if (flag)
+			jumpTarget = raycastHit.point + new Vector3(0f, this.colliderOffset, 0f);
+			if (landsOnOther)
 			{
 				// Jumps onto the other land 0.9 radius higher so they sit on top of it.
-				vector2.y += this.colliderRadius * 0.9f;
+				jumpTarget.y += this.colliderRadius * 0.9f;
 			}
 		}
 		// This jump's end becomes the next jump's start; the final jump has no next slot.
-		if (num + 1 < this.lastJumpTarget.Length)
+		if (jumpIndex + 1 < this.lastJumpTarget.Length)
 		{
-			this.lastJumpTarget[num + 1] = vector2;
+			this.lastJumpTarget[jumpIndex + 1] = jumpTarget;
 		}
-		float num2 = this.timer / this.timePerJump;
-		num2 -= (float)num;
-		num2 = Mathf.Clamp01(num2);
-		Vector3 a = Vector3.Lerp(this.lastJumpTarget[num], vector2, num2);
-		if (!flag || num == this.hitJumpIndex)
+		float jumpProgress = this.timer / this.timePerJump;
+		jumpProgress -= jumpIndex;
+		jumpProgress = Mathf.Clamp01(jumpProgress);
+		Vector3 position = Vector3.Lerp(this.lastJumpTarget[jumpIndex], jumpTarget, jumpProgress);
+		if (!landsOnOther || jumpIndex == this.hitJumpIndex)
 		{
 			// The sine peaks at mid-jump. Jumps that stay on top of the other use the lower
 			// targetJumpHeight arc.
-			a.y += this.jumpHeight * Mathf.Sin(num2 * 3.14159274f);
+			position.y += this.jumpHeight * Mathf.Sin(jumpProgress * Mathf.PI);
 		}
 		else
 		{
-			a.y += this.targetJumpHeight * Mathf.Sin(num2 * 3.14159274f);
+			position.y += this.targetJumpHeight * Mathf.Sin(jumpProgress * Mathf.PI);
 		}
-		Quaternion b = Quaternion.LookRotation(vector);
-		this.rigidbody.MovePosition(a);
-		this.rigidbody.MoveRotation(Quaternion.RotateTowards(base.transform.rotation, b, this.me.Settings.rotationSpeed * Time.deltaTime));
+		Quaternion targetRotation = Quaternion.LookRotation(jumpDirection);
+		this.rigidbody.MovePosition(position);
+		this.rigidbody.MoveRotation(Quaternion.RotateTowards(base.transform.rotation, targetRotation, this.me.Settings.rotationSpeed * Time.deltaTime));
 	}
 
 	/// <summary>
@@ -279,8 +279,8 @@ public class ElvinixBounceBehaviour : ElvinixBehaviour
 		{
 			if (elvinix == this.other)
 			{
-				int num = Mathf.FloorToInt(this.timer / this.timePerJump);
-				if (!this.alreadyCollided && num >= this.hitJumpIndex + this.hitCount - 1)
+				int jumpIndex = Mathf.FloorToInt(this.timer / this.timePerJump);
+				if (!this.alreadyCollided && jumpIndex >= this.hitJumpIndex + this.hitCount - 1)
 				{
 					this.alreadyCollided = true;
 					this.PerformCollisionResponse(this.other);
@@ -315,8 +315,8 @@ public class ElvinixBounceBehaviour : ElvinixBehaviour
 				this.otherOffset.OverrideBounceOnCollision(false);
 			}
 		}
-		float f = UnityEngine.Random.Range(-3.14159274f, 3.14159274f);
-		Vector3 force = new Vector3(Mathf.Cos(f), 0.3f, Mathf.Sin(f)) * 15f;
+		float angle = UnityEngine.Random.Range(-Mathf.PI, Mathf.PI);
+		Vector3 force = new Vector3(Mathf.Cos(angle), 0.3f, Mathf.Sin(angle)) * 15f;
 		elvinix.FakeCollision(this.me, force);
 	}
 }

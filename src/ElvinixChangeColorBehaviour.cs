@@ -137,9 +137,9 @@ public class ElvinixChangeColorBehaviour : ElvinixBehaviour
 		{
 			if (!object.Equals(this.originalColor, Color.white) && this.elapsedTime <= this.changeColorTime)
 			{
-				Color white = Color.white;
-				white.a = 0f;
-				this.InterpolateColor(this.originalColor, white, this.changeColorTime, this.elapsedTime);
+				Color transparentWhite = Color.white;
+				transparentWhite.a = 0f;
+				this.InterpolateColor(this.originalColor, transparentWhite, this.changeColorTime, this.elapsedTime);
 			}
 		}
 	}
@@ -152,9 +152,9 @@ public class ElvinixChangeColorBehaviour : ElvinixBehaviour
 	{
 		if (this.materialHasColor)
 		{
-			float num = elapsedTime / changeTime;
-			num = Mathf.Clamp01(num);
-			Color color = Color.Lerp(from, to, num);
+			float progress = elapsedTime / changeTime;
+			progress = Mathf.Clamp01(progress);
+			Color color = Color.Lerp(from, to, progress);
 			this.meshRenderer.material.color = color;
 		}
 	}

@@ -62,19 +62,19 @@ public class ElvinixCreatePrefabBehavior : ElvinixBehaviour
 		base.Initialize(me, other, activeTime);
 		if (this.prefab != null)
 		{
-			GameObject gameObject = UnityEngine.Object.Instantiate<GameObject>(this.prefab);
+			GameObject spawned = UnityEngine.Object.Instantiate<GameObject>(this.prefab);
 			if (this.randomRotation)
 			{
-				gameObject.transform.rotation = UnityEngine.Random.rotation;
+				spawned.transform.rotation = UnityEngine.Random.rotation;
 			}
 			else
 			{
-				gameObject.transform.rotation = this.prefab.transform.rotation;
+				spawned.transform.rotation = this.prefab.transform.rotation;
 			}
 			// The offset is read in the elvinix's local axes, so (1,0,2) means 1 unit right and 2
 			// units forward.
-			Vector3 b = me.transform.forward * this.relativeOffset.z + me.transform.right * this.relativeOffset.x + me.transform.up * this.relativeOffset.y;
-			gameObject.transform.position = me.transform.position + b;
+			Vector3 offset = me.transform.forward * this.relativeOffset.z + me.transform.right * this.relativeOffset.x + me.transform.up * this.relativeOffset.y;
+			spawned.transform.position = me.transform.position + offset;
 		}
 		if (this.nextBehavior != null)
 		{

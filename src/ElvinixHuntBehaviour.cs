@@ -8,11 +8,11 @@ public class ElvinixHuntBehaviour : ElvinixBehaviour {
 
     public enum OtherElvinixState {
         /// <summary>
-        /// la拧 das Elvinix nichts machen
+        /// lass das Elvinix nichts machen
         /// </summary>
         Nothing,
         /// <summary>
-        /// Das andere Elvinix verh瓣lt sich so wie beim FleeBehaviour scripts .. flieht vor einem Objekt
+        /// Das andere Elvinix verhält sich so wie beim FleeBehaviour scripts .. flieht vor einem Objekt
         /// Der Unterschied hier aber zum FleeBehaviour, das es hierbei vor dem Elvinix flieht, welches jagt.
         /// </summary>
         Flee,
@@ -31,7 +31,7 @@ public class ElvinixHuntBehaviour : ElvinixBehaviour {
     public ElvinixBehaviour[] behavioursWhenCloseing;
 
     /// <summary>
-    /// der andere Charakterr verh瓣lt sich nichtmehr normal..sondern versucht zu fliehen
+    /// der andere Charakterr verhält sich nichtmehr normal..sondern versucht zu fliehen
     /// </summary>
     public OtherElvinixState otherFleeState = OtherElvinixState.RandomFlee;
 

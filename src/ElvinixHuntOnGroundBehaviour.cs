@@ -136,11 +136,10 @@ public class ElvinixHuntOnGroundBehaviour : ElvinixBehaviour
 
     private bool MoveTo(Vector3 destination, float destRange, float offsetRange, float dt)
     {
-        var diffVector = (destination - me.transform.position);
+        var diff = (destination - me.transform.position);
         // Height is ignored so the heading and the offset stay horizontal; the height comes from
         // the ground raycast instead.
-        diffVector.y = 0;
-        var diff = diffVector;
+        diff.y = 0;
         var magnitude = diff.magnitude;
         var dir = magnitude != 0 ? (diff / magnitude) : diff;
 
