@@ -112,10 +112,10 @@ public class ElvinixDanceBehaviour : ElvinixBehaviour
 		{
 			this.elvinixScaler.SaveCurrentScale(true);
 		}
-		ElvinixAutoCollector component = me.GetComponent<ElvinixAutoCollector>();
-		if (component != null)
+		ElvinixAutoCollector autoCollector = me.GetComponent<ElvinixAutoCollector>();
+		if (autoCollector != null)
 		{
-			this.centerViewportPos = component.stopViewportPos;
+			this.centerViewportPos = autoCollector.stopViewportPos;
 		}
 		else
 		{
@@ -143,8 +143,8 @@ public class ElvinixDanceBehaviour : ElvinixBehaviour
 		if (this.isMoving)
 		{
 			Ray ray = this.mainCamera.ViewportPointToRay(this.centerViewportPos);
-			Vector3 b = ray.origin + ray.direction;
-			Quaternion b2 = Quaternion.LookRotation(this.mainCamera.transform.position - base.transform.position);
+			Vector3 screenPosition = ray.origin + ray.direction;
+			Quaternion faceCamera = Quaternion.LookRotation(this.mainCamera.transform.position - base.transform.position);
 			if (this.timer < this.movementTime)
 			{
 				float scaleT = this.timer / this.movementTime;
@@ -152,15 +152,15 @@ public class ElvinixDanceBehaviour : ElvinixBehaviour
 				// component is required.
 				this.elvinixScaler.SetScaleAtScreen(scaleT);
 				float t = this.elvinixScaler.ConvertT(scaleT);
-				this.rigidbody.MovePosition(Vector3.Lerp(this.startPosition, b, t));
-				this.rigidbody.MoveRotation(Quaternion.Lerp(this.startRotation, b2, t));
+				this.rigidbody.MovePosition(Vector3.Lerp(this.startPosition, screenPosition, t));
+				this.rigidbody.MoveRotation(Quaternion.Lerp(this.startRotation, faceCamera, t));
 			}
 			else
 			{
 				// Snaps to the exact end pose and restarts timer for the dance phase.
 				this.elvinixScaler.SetScaleAtScreen(1f);
-				this.rigidbody.position = b;
-				this.rigidbody.rotation = b2;
+				this.rigidbody.position = screenPosition;
+				this.rigidbody.rotation = faceCamera;
 				this.isMoving = false;
 				this.timer = 0f;
 			}
@@ -169,23 +169,23 @@ public class ElvinixDanceBehaviour : ElvinixBehaviour
 		{
 			if (this.timer < this.movementTime)
 			{
-				float scaleT2 = this.timer / this.movementTime;
+				float scaleT = this.timer / this.movementTime;
 				// Only AtScreen moves and scales back; AtPosition just turns back to its start
 				// rotation.
 				if (this.danceType == ElvinixDanceBehaviour.DanceTypes.AtScreen)
 				{
-					this.elvinixScaler.SetScaleAtScreen(1f - scaleT2);
-					scaleT2 = this.elvinixScaler.ConvertT(scaleT2);
-					Ray ray2 = this.mainCamera.ViewportPointToRay(this.centerViewportPos);
-					Vector3 a = ray2.origin + ray2.direction;
-					this.rigidbody.MovePosition(Vector3.Lerp(a, this.startPosition, scaleT2));
+					this.elvinixScaler.SetScaleAtScreen(1f - scaleT);
+					scaleT = this.elvinixScaler.ConvertT(scaleT);
+					Ray ray = this.mainCamera.ViewportPointToRay(this.centerViewportPos);
+					Vector3 screenPosition = ray.origin + ray.direction;
+					this.rigidbody.MovePosition(Vector3.Lerp(screenPosition, this.startPosition, scaleT));
 				}
 				else
 				{
-					scaleT2 = this.elvinixScaler.ConvertT(scaleT2);
+					scaleT = this.elvinixScaler.ConvertT(scaleT);
 				}
-				Quaternion a2 = Quaternion.LookRotation(this.mainCamera.transform.position - base.transform.position);
-				this.rigidbody.MoveRotation(Quaternion.Lerp(a2, this.startRotation, scaleT2));
+				Quaternion faceCamera = Quaternion.LookRotation(this.mainCamera.transform.position - base.transform.position);
+				this.rigidbody.MoveRotation(Quaternion.Lerp(faceCamera, this.startRotation, scaleT));
 				// Velocities are cleared so physics doesn't push the body during scripted motion.
 				// Kinematic bodies are skipped.
 				if (!this.rigidbody.isKinematic)
@@ -214,13 +214,13 @@ public class ElvinixDanceBehaviour : ElvinixBehaviour
 		{
 			if (this.danceType == ElvinixDanceBehaviour.DanceTypes.AtScreen)
 			{
-				Ray ray3 = this.mainCamera.ViewportPointToRay(this.centerViewportPos);
+				Ray ray = this.mainCamera.ViewportPointToRay(this.centerViewportPos);
 				// Re-pinned every frame so it follows the camera.
-				this.rigidbody.position = ray3.origin + ray3.direction;
+				this.rigidbody.position = ray.origin + ray.direction;
 			}
-			Quaternion b3 = Quaternion.LookRotation(this.mainCamera.transform.position - base.transform.position);
+			Quaternion faceCamera = Quaternion.LookRotation(this.mainCamera.transform.position - base.transform.position);
 			// Turns at most rotationSpeed degrees per second toward the camera.
-			this.rigidbody.MoveRotation(Quaternion.RotateTowards(base.transform.rotation, b3, this.rotationSpeed * dt));
+			this.rigidbody.MoveRotation(Quaternion.RotateTowards(base.transform.rotation, faceCamera, this.rotationSpeed * dt));
 			if (!this.rigidbody.isKinematic)
 			{
 				this.rigidbody.velocity = Vector3.zero;

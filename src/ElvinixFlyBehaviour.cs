@@ -6,11 +6,11 @@ public class ElvinixFlyBehaviour : ElvinixBehaviour {
 
     public enum FlyType {
         /// <summary>
-        /// N水turlich fliegt das Elvinix z水m Zielpunkt
+        /// Natürlich fliegt das Elvinix zum Zielpunkt
         /// </summary>
         AtPosition = 0,
         /// <summary>
-        /// Das Elvinix fliegt zum Center des Screens, und dann zur端ck
+        /// Das Elvinix fliegt zum Center des Screens, und dann zurück
         /// </summary>
         AtScreen = 1
     }
@@ -94,17 +94,17 @@ public class ElvinixFlyBehaviour : ElvinixBehaviour {
 
             // A companion reuses its own fly component if present, so the fly settings come from
             // that creature rather than from this one.
-            var component = other.gameObject.GetComponentInChildren<ElvinixFlyBehaviour>();
-            if (component == null) {
-                component = other.gameObject.AddComponent<ElvinixFlyBehaviour>();
+            var companionFly = other.gameObject.GetComponentInChildren<ElvinixFlyBehaviour>();
+            if (companionFly == null) {
+                companionFly = other.gameObject.AddComponent<ElvinixFlyBehaviour>();
             }
 
             // Passing null for the list stops the companion from pulling in further companions of
             // its own.
-            component.Initialize(other, (ElvinixControl[])null);
+            companionFly.Initialize(other, null);
             // The offset is added after Initialize because Initialize resets centerViewportPos to
             // the collector stop point or to the viewport centre.
-            component.centerViewportPos += otherCharacters[index].localOffset;
+            companionFly.centerViewportPos += otherCharacters[index].localOffset;
         }
     }
 

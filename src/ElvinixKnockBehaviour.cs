@@ -23,14 +23,14 @@ public class ElvinixKnockBehaviour : ElvinixBehaviour {
         if (knockEachOther) {
             // In mutual knocking neither side fakes collisions; real physics pushes them apart.
             fakeCollisionOnOther = false;
-            var component = target.gameObject.GetComponentInChildren<ElvinixKnockBehaviour>();
-            if (component == null) {
+            var otherKnock = target.gameObject.GetComponentInChildren<ElvinixKnockBehaviour>();
+            if (otherKnock == null) {
                 // A missing component is added on ChildTransform, while the lookup above searches
                 // all children.
-                component = target.ChildTransform.gameObject.AddComponent<ElvinixKnockBehaviour>();
+                otherKnock = target.ChildTransform.gameObject.AddComponent<ElvinixKnockBehaviour>();
             }
-            component.Initialize(target, elvinix, activeTime);
-            component.fakeCollisionOnOther = false;
+            otherKnock.Initialize(target, elvinix, activeTime);
+            otherKnock.fakeCollisionOnOther = false;
         }
     }
 

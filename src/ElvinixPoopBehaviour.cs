@@ -86,17 +86,17 @@ public class ElvinixPoopBehaviour : ElvinixBehaviour
         Vector3 poopPosition = poopOrigin.position;
         Quaternion poopRotation = Quaternion.Euler(0, transform.eulerAngles.y, 0);
 
-        GameObject gameObject = Object.Instantiate(poopPrefab);
+        GameObject poop = Object.Instantiate(poopPrefab);
         // The prefab's own rotation is kept and yawed to face the same way as the elvinix.
-        Quaternion localRotation = gameObject.transform.localRotation;
-        gameObject.transform.position = poopPosition;
-        gameObject.transform.rotation = poopRotation * localRotation;
+        Quaternion localRotation = poop.transform.localRotation;
+        poop.transform.position = poopPosition;
+        poop.transform.rotation = poopRotation * localRotation;
 
-        FallWithGravity fall = gameObject.AddComponent<FallWithGravity>();
+        FallWithGravity fall = poop.AddComponent<FallWithGravity>();
         fall.raycastDistance = raycastDistance;
         fall.groundLayers = groundLayers;
 
-        DestroyMeAfterTime destroyMe = gameObject.AddComponent<DestroyMeAfterTime>();
+        DestroyMeAfterTime destroyMe = poop.AddComponent<DestroyMeAfterTime>();
         // Removed after 60 seconds at the latest, even if it never lands.
         destroyMe.lifeTime = FallbackLifetime;
     }

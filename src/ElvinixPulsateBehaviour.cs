@@ -45,10 +45,10 @@ public class ElvinixPulsateBehaviour : ElvinixDanceBehaviour
 
         if (isPulsating)
         {
-            // The 1.5π phase makes f start at 0 when DanceT is 0, so the scale begins at
+            // The 1.5π phase makes pulse start at 0 when DanceT is 0, so the scale begins at
             // standardScale and peaks at standardScale * pulsateAmount half a period later.
-            float f = (Mathf.Sin((DanceT * pulsatePeriod) * (2.0f * Mathf.PI) + (Mathf.PI * 1.5f)) * 0.5f + 0.5f);
-            transform.localScale = Vector3.Lerp(standardScale, standardScale * pulsateAmount, f);
+            float pulse = (Mathf.Sin((DanceT * pulsatePeriod) * (2.0f * Mathf.PI) + (Mathf.PI * 1.5f)) * 0.5f + 0.5f);
+            transform.localScale = Vector3.Lerp(standardScale, standardScale * pulsateAmount, pulse);
         }
     }
 }

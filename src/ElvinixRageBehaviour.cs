@@ -17,7 +17,7 @@ public class ElvinixRageBehaviour : ElvinixBehaviour
     public float rageForce = 50f;
 
     private float elapsedTime = 0.0f;
-    private ChangeMaterialHelper chm;
+    private ChangeMaterialHelper changeMaterialHelper;
     private Camera mainCamera;
     private ElvinixControl[] blowAwayNemies;
 
@@ -48,14 +48,14 @@ public class ElvinixRageBehaviour : ElvinixBehaviour
             AudioSource.PlayClipAtPoint(roarAudio, me.transform.position);
         }
 
-        chm = me.GetComponentInChildren<ChangeMaterialHelper>();
-        if (chm != null)
+        changeMaterialHelper = me.GetComponentInChildren<ChangeMaterialHelper>();
+        if (changeMaterialHelper != null)
         {
-            chm.changeMethod = ChangeMaterialHelper.ChangeMethod.RandomOverTime;
+            changeMaterialHelper.changeMethod = ChangeMaterialHelper.ChangeMethod.RandomOverTime;
             // Material changes span scale-up plus rage, e.g. 1.5 + 4 = 5.5 seconds, ending as the
             // shrink starts.
-            chm.changeTime = rageTime + scaleUpTime;
-            chm.ChangeMaterial();
+            changeMaterialHelper.changeTime = rageTime + scaleUpTime;
+            changeMaterialHelper.ChangeMaterial();
         }
 
         startRotation = me.transform.rotation;

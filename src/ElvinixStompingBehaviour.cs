@@ -71,31 +71,31 @@ public class ElvinixStompingBehaviour : ElvinixBehaviour
             Vector3 newScale = Vector3.Lerp(originalScale, goalScale, t);
             childTransform.localScale = newScale;
 
-            Quaternion endRoatation = Quaternion.identity;
+            Quaternion endRotation = Quaternion.identity;
             Vector3 camDir = mainCamera.transform.position - transform.position;
             // Flattening the camera direction keeps the elvinix upright while it turns to face the
             // camera.
             camDir.y = 0;
-            endRoatation = Quaternion.LookRotation(camDir);
+            endRotation = Quaternion.LookRotation(camDir);
 
-            transform.rotation = Quaternion.Lerp(startRotation, endRoatation, t);
+            transform.rotation = Quaternion.Lerp(startRotation, endRotation, t);
             
         }
         else if (elapsedTime > startSlamTime)
         {
-            float slamStartTime = elapsedTime - startSlamTime;
-            float t = slamStartTime / scaleDownTime;
+            float timeSinceSlam = elapsedTime - startSlamTime;
+            float t = timeSinceSlam / scaleDownTime;
 
             Vector3 startScale = new Vector3(originalScale.x * targetScale.x, originalScale.y * targetScale.y, originalScale.z * targetScale.z);
             Vector3 newScale = Vector3.Lerp(startScale, originalScale, t);
             childTransform.localScale = newScale;
 
-            Quaternion endRoatation = Quaternion.identity;
+            Quaternion endRotation = Quaternion.identity;
             Vector3 camDir = mainCamera.transform.position - transform.position;
             camDir.y = 0;
-            endRoatation = Quaternion.LookRotation(camDir);
+            endRotation = Quaternion.LookRotation(camDir);
 
-            transform.rotation = Quaternion.Lerp(endRoatation, startRotation, t);
+            transform.rotation = Quaternion.Lerp(endRotation, startRotation, t);
         }
 
     }

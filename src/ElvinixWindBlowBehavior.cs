@@ -44,14 +44,14 @@ public class ElvinixWindBlowBehavior : ElvinixDanceBehaviour
 
                 windBlowAway.Initialize(blowAwayNemies[i], me, danceTime);
 
-                Vector3 dirTowardsMe = blowAwayNemies[i].transform.position - me.transform.position;
-                dirTowardsMe = dirTowardsMe.normalized;
+                Vector3 windDirection = blowAwayNemies[i].transform.position - me.transform.position;
+                windDirection = windDirection.normalized;
                 // Adding 0.5 upward before normalizing lifts the push above the ground, e.g. a
                 // flat direction tilts about 27 degrees up.
-                dirTowardsMe.y += 0.5f;
-                dirTowardsMe = dirTowardsMe.normalized;
+                windDirection.y += 0.5f;
+                windDirection = windDirection.normalized;
 
-                windBlowAway.windVector = dirTowardsMe * windForce;
+                windBlowAway.windVector = windDirection * windForce;
             }
 		}
     }
