@@ -101,7 +101,7 @@ public class ElvinixRotator : ElvinixStateBehaviour
             Vector3 up = area != null ? area.ClimbDirection : Vector3.forward;
 
             Vector3 a = Vector3.Cross(up, movementVec);
-            // b lies in the surface, at right angles to the movement; -b is the forward vector, so
+            // b is the surface normal, at right angles to the movement; -b is the forward vector, so
             // the belly faces the climb surface and the head points along the movement.
             Vector3 b = Vector3.Cross(a, movementVec);
 
